@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using DALMELIO.Framework;
 using Newtonsoft.Json;
+using DALMELIO.Security.OneKeyDecrypt;
 
 namespace DALMELIO.Security.ZenvaRo
 {

@@ -31,7 +31,7 @@ namespace DALMELIO.Signature.MobileESign
                     }
 
                     FileStream fs;
-                    if (File.Exists(full))
+                    if (System.IO.File.Exists(full))
                     {
                         fs = new FileStream(full, FileMode.Append, FileAccess.Write);
                     }

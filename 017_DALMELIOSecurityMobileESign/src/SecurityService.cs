@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ThoughtWorks.QRCode;
+using DALMELIO.Signature.MobileESign;
 
 namespace DALMELIO.Security.MobileESign
 {

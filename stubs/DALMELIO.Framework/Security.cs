@@ -19,3 +19,31 @@ namespace DALMELIO.Framework
         string GetSignCertSN();
     }
 }
+
+namespace DALMELIO.Framework
+{
+    /// <summary>The operation a CA session is opened for.</summary>
+    public enum OpSort
+    {
+        封装,
+        签名,
+        解密,
+        生成标书
+    }
+
+    /// <summary>One tenderee's entry of a sealed bid: the envelope and the keys it was made with.</summary>
+    public class CAItem
+    {
+        public string CA类型 { get; set; }
+        public string 数字信封 { get; set; }
+        public string 加密公钥 { get; set; }
+        public string 加密证书序列号 { get; set; }
+        public string 招标人加密公钥 { get; set; }
+        public string 招标人加密方式 { get; set; }
+        public string ZMD5 { get; set; }
+        public string TMD5 { get; set; }
+        public string 数字签名 { get; set; }
+        public string 签名公钥 { get; set; }
+        public string 签名证书序列号 { get; set; }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the host platform (DALMELIO.Framework): the service locator and its logging.
+using System;
+using System.IO;
+
+namespace DALMELIO.Framework
+{
+    public static class ServiceManager
+    {
+        public static GLogger LoggerFacade { get; } = new GLogger();
+
+        public static void LogError(Exception ex) => LoggerFacade.Error(ex);
+        public static void LogError(string message, Exception ex) => LoggerFacade.Error(message, ex);
+        public static void LogDebug(string message) => LoggerFacade.Write("DEBUG", message);
+    }
+
+    /// <summary>The host's log: one line per entry in logs/host.log beside the host program.</summary>
+    public class GLogger
+    {
+        static readonly object Gate = new object();
+
+        public void Error(Exception ex) => Write("ERROR", ex?.ToString());
+        public void Error(string message, Exception ex) => Write("ERROR", message + (ex == null ? "" : Environment.NewLine + ex));
+
+        internal void Write(string level, string text)
+        {
+            lock (Gate)
+            {
+                string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs");
+                Directory.CreateDirectory(dir);
+                File.AppendAllText(Path.Combine(dir, "host.log"), $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {text}{Environment.NewLine}");
+            }
+        }
+    }
+}

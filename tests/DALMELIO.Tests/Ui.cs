@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DALMELIO.Tests
+{
+    /// <summary>Answers the dialogs that the code under test shows, from another thread, as a user would.</summary>
+    static class Ui
+    {
+        /// <summary>Waits for a visible form of type T and runs act on its thread; returns the thread to join.</summary>
+        public static Thread Answer<T>(Action<T> act, int timeoutMs = 30000) where T : Form
+        {
+            var t = new Thread(() =>
+            {
+                var until = DateTime.Now.AddMilliseconds(timeoutMs);
+                while (DateTime.Now < until)
+                {
+                    T form = null;
+                    try { form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.IsHandleCreated); }
+                    catch (InvalidOperationException) { }
+                    if (form != null)
+                    {
+                        Thread.Sleep(200);
+                        form.Invoke(new Action(() => act(form)));
+                        return;
+                    }
+                    Thread.Sleep(100);
+                }
+            }) { IsBackground = true };
+            t.Start();
+            return t;
+        }
+
+        /// <summary>Waits until a visible form of type T has been shown.</summary>
+        public static bool Seen<T>(int timeoutMs = 30000) where T : Form
+        {
+            var until = DateTime.Now.AddMilliseconds(timeoutMs);
+            while (DateTime.Now < until)
+            {
+                try { if (Application.OpenForms.OfType<T>().Any(f => f.Visible)) return true; }
+                catch (InvalidOperationException) { }
+                Thread.Sleep(50);
+            }
+            return false;
+        }
+    }
+}
