@@ -46,3 +46,16 @@ namespace DALMELIO.Tests
         }
     }
 }
+
+namespace DALMELIO.Tests
+{
+    static class Pin
+    {
+        /// <summary>Types a PIN into the next PIN form (001's VerifyPIN) and confirms it.</summary>
+        public static System.Threading.Thread Enter(string pin) => Ui.Answer<DALMELIO.Security.RalviLin.VerifyPIN>(f =>
+        {
+            f.Controls.OfType<TextBox>().First().Text = pin;
+            f.AcceptButton.PerformClick();
+        });
+    }
+}
