@@ -37,6 +37,13 @@ namespace DALMELIO.Framework
                 return Hex(md5.ComputeHash(Encoding.UTF8.GetBytes(text ?? "")));
         }
 
+        public static byte[] HexToBytes(string hex)
+        {
+            var bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++) bytes[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return bytes;
+        }
+
         static string Hex(byte[] bytes) => BitConverter.ToString(bytes).Replace("-", "");
 
         const int Frame = 10 * 1024 * 1024;

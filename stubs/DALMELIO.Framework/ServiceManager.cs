@@ -8,9 +8,18 @@ namespace DALMELIO.Framework
     {
         public static GLogger LoggerFacade { get; } = new GLogger();
 
+        /// <summary>Debug mode of the host: plug-ins log their requests.</summary>
+        public static bool IsDebug { get; set; }
+
         public static void LogError(Exception ex) => LoggerFacade.Error(ex);
         public static void LogError(string message, Exception ex) => LoggerFacade.Error(message, ex);
         public static void LogDebug(string message) => LoggerFacade.Write("DEBUG", message);
+    }
+
+    /// <summary>The network is not reachable.</summary>
+    public class NetworkException : Exception
+    {
+        public NetworkException(string message) : base(message) { }
     }
 
     /// <summary>The host's log: one line per entry in logs/host.log beside the host program.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the servers the CA plug-ins talk to, all in one program on loopback:
 //   18081  the E签宝 local signing plug-in (002, 008, 017)
 //   18082  the E签宝 gateway, bid-sign tasks (017)
+//   18083  the QR-code server of 广联达移动CA (016; app id bidder-qr-app)
 //   9998   the 辽宁网联CA local HTTPS service (010; its address is fixed in 010's code)
 // Keys and certificates are kept in the user's local data folder (dalmelio-stubs), shared by every copy of the
 // program. Like the real service's installer, it makes Mono trust its TLS certificate: the user's Mono trust store
@@ -26,6 +27,7 @@ namespace LoopbackServices
 
             MiniHttp.Serve(18081, null, new SigningPlugin(user).Handle);
             MiniHttp.Serve(18082, null, new Gateway(user, "http://127.0.0.1:18082").Handle);
+            MiniHttp.Serve(18083, null, new QRCodeServer(dir, Company).Handle);
             MiniHttp.Serve(9998, tls.ForTls(), new ZalroVanService(user).Handle);
             Console.WriteLine("ready");
             Thread.Sleep(Timeout.Infinite);
