@@ -1,4 +1,4 @@
-// Stand-in for the servers the CA plug-ins talk to: the key pairs and certificates they hold, kept in a folder
+// Stand-in for the servers and devices the CA plug-ins talk to (also linked into stubs/RS_CertSafeLib): the key pairs and certificates they hold, kept in a folder
 // beside the program so that what one run encrypts, a later run decrypts.
 using System;
 using System.Collections.Generic;
@@ -96,6 +96,23 @@ namespace LoopbackServices
             var oaep = new OaepEncoding(new RsaEngine());
             oaep.Init(true, key);
             return oaep.ProcessBlock(data, 0, data.Length);
+        }
+
+        /// <summary>SHA256withRSA signature with this identity's private key.</summary>
+        public byte[] Sign(byte[] data)
+        {
+            var signer = SignerUtilities.GetSigner("SHA256WITHRSA");
+            signer.Init(true, Keys.Private);
+            signer.BlockUpdate(data, 0, data.Length);
+            return signer.GenerateSignature();
+        }
+
+        public static bool Verify(string certificateBase64, byte[] data, byte[] signature)
+        {
+            var signer = SignerUtilities.GetSigner("SHA256WITHRSA");
+            signer.Init(false, new X509CertificateParser().ReadCertificate(Convert.FromBase64String(certificateBase64)).GetPublicKey());
+            signer.BlockUpdate(data, 0, data.Length);
+            return signer.VerifySignature(signature);
         }
 
         /// <summary>Undoes Encrypt with this identity's private key; throws when the data was made for another key.</summary>
