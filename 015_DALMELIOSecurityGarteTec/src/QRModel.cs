@@ -7,8 +7,8 @@ namespace DALMELIO.Security.GarteTec
     {
         public bool Status { get; set; }
         public QrCodeInfo QrCode { get; set; }
-        public SecurityService Service { get; set; }
-        public QRModel(SecurityService service) { this.Service = service; }
+        public DRAVETIA.SecurityService Service { get; set; }
+        public QRModel(DRAVETIA.SecurityService service) { this.Service = service; }
         /// <summary>
         /// Backdating the expiry by one minute marks the current code as already expired, then the
         /// service is closed.

@@ -1,5 +1,5 @@
 using DALMELIO.Framework;
-using DALMELIO.Framework.GIssuance;
+using static DALMELIO.Framework.GIssuance;
 using DALMELIO.Security.MidaDor;
 using DALMELIO.Security.MobileESign;
 using DALMELIO.Security.Telphone;
@@ -171,7 +171,7 @@ namespace DALMELIO.Security.GarteTec
                         {
                             case OpSort.封装: frm = new frmQRCode(); break;
                             case OpSort.签名: frm = new frmQRCodeSign(); break;
-                            case OpSort.解密: frm = new frmQRCodeEncrypt1(); break;
+                            case OpSort.解密: frm = new frmQRCodeEncrypt(); break;
                             default: throw new Exception(string.Format("未实现的操作类型{0}", sort.Name()));
                         }
                         retInit = DialogResult.OK == GMessageHelper.ShowDialogWithBg(frm, ParentHandle);

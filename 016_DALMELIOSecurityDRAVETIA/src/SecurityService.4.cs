@@ -78,6 +78,7 @@ namespace DALMELIO.Security.DRAVETIA
                         break;
                     // This case makes two requests in order: the second needs _SubjectId and
                     // _ChannelId set by the first.
+                    case StatusHelper.QRCodeType.加密:
                     case StatusHelper.QRCodeType.签名及加密:
                         responseObject = HtmlRequstHelper.HtmlRequestForDynamic(URL + "/app/v2/scan/getSubjectInfo", @"{""appId"":""" + appId + @""",""qrCode"":""" + _QRCODE + @"""}");
                         //响应成功

@@ -47,3 +47,45 @@ namespace DALMELIO.Framework
         public string 签名证书序列号 { get; set; }
     }
 }
+
+namespace DALMELIO.Framework
+{
+    /// <summary>The region's CA adapter as the bidding module calls it (handed out by GIssuance.SecurityService).</summary>
+    public interface ISecurityAutoXml
+    {
+        bool Init(OpSort sort);
+        string GetCAName();
+        void Sign(string file);
+        void VerifySign(string file);
+        void SignAndEncrypt(string source, string dest);
+        void DecryptAndVerifySign(string source, string dest);
+        void Close(bool success);
+    }
+
+    /// <summary>Base of a CA adapter that writes its signatures and envelopes to &lt;file&gt;CaInfo.xml.</summary>
+    public abstract class ISecurityAutoXmlService : ISecurityAutoXml, IRegionService
+    {
+        public IntPtr ParentHandle { get; set; }
+
+        public abstract bool Init(OpSort sort);
+        public abstract string GetCAName();
+        public abstract void Sign(string file);
+        public abstract void VerifySign(string file);
+        public abstract void SignAndEncrypt(string source, string dest);
+        public abstract void DecryptAndVerifySign(string source, string dest);
+        public abstract void Close(bool success);
+
+        /// <summary>Runs the check made right after a file and its CaInfo.xml are written; a failure stops the creation.</summary>
+        protected void VerifyInCreateFunc(Action verify)
+        {
+            try
+            {
+                verify();
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("生成校验失败：" + ex.Message, ex);
+            }
+        }
+    }
+}

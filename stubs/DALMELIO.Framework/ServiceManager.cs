@@ -8,12 +8,33 @@ namespace DALMELIO.Framework
     {
         public static GLogger LoggerFacade { get; } = new GLogger();
 
+        static GRegion region;
+
+        /// <summary>The region's settings (Region.json beside the host program).</summary>
+        public static GRegion Region => region ?? (region = GRegion.Load());
+
+        /// <summary>The folder of the host's programs and plug-ins.</summary>
+        public static string ExesRoot => AppDomain.CurrentDomain.BaseDirectory;
+
         /// <summary>Debug mode of the host: plug-ins log their requests.</summary>
         public static bool IsDebug { get; set; }
 
         public static void LogError(Exception ex) => LoggerFacade.Error(ex);
         public static void LogError(string message, Exception ex) => LoggerFacade.Error(message, ex);
         public static void LogDebug(string message) => LoggerFacade.Write("DEBUG", message);
+
+        /// <summary>Logs the error and shows it to the user (the message, when given, before the error's own).</summary>
+        public static void LogAndShow(Exception ex, string message = "")
+        {
+            LogError(message, ex);
+            System.Windows.Forms.MessageBox.Show(string.IsNullOrEmpty(message) ? ex.Message : message + Environment.NewLine + ex.Message, "提示");
+        }
+
+        public static void LogAndShow(string caption, Exception ex)
+        {
+            LogError(caption, ex);
+            System.Windows.Forms.MessageBox.Show(ex.Message, caption);
+        }
     }
 
     /// <summary>The network is not reachable.</summary>

@@ -32,6 +32,40 @@ namespace DALMELIO.Tests
             return t;
         }
 
+        /// <summary>Keeps answering every form of type T that shows, until disposed.</summary>
+        public static IDisposable Keep<T>(Action<T> act) where T : Form
+        {
+            var stop = new Stop();
+            new Thread(() =>
+            {
+                var done = new System.Collections.Generic.HashSet<T>();
+                while (!stop.Stopped)
+                {
+                    T form = null;
+                    try { form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.IsHandleCreated && !done.Contains(f)); }
+                    catch (InvalidOperationException) { }
+                    if (form != null)
+                    {
+                        done.Add(form);
+                        Thread.Sleep(200);
+                        try { form.Invoke(new Action(() => act(form))); } catch (ObjectDisposedException) { }
+                    }
+                    Thread.Sleep(100);
+                }
+            }) { IsBackground = true }.Start();
+            return stop;
+        }
+
+        class Stop : IDisposable
+        {
+            public volatile bool Stopped;
+            public void Dispose() => Stopped = true;
+        }
+
+        /// <summary>Clicks a control as the user would.</summary>
+        public static void Click(Control c) =>
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+
         /// <summary>Waits until a visible form of type T has been shown.</summary>
         public static bool Seen<T>(int timeoutMs = 30000) where T : Form
         {

@@ -1,0 +1,67 @@
+// The start: does the host's part for one action and prints what came out. The region's plug-ins come from the
+// framework stand-in (Region.json). Actions:
+//   encrypt <source> <dest>   seal a bid file: Init, SignAndEncrypt, Close
+//   decrypt <source> <dest>   open a sealed bid file: Init, DecryptAndVerifySign, Close
+//   sign <file>               sign a file: Init, Sign, Close
+//   verify <file>             check a file against its CaInfo.xml: VerifySign
+using System;
+using System.IO;
+using System.Linq;
+using DALMELIO.Framework;
+
+static class Program
+{
+    [STAThread]
+    static int Main(string[] args)
+    {
+        try
+        {
+            switch (args.FirstOrDefault())
+            {
+                case "encrypt": return Ca(OpSort.封装, s => s.SignAndEncrypt(args[1], args[2]), args[2]);
+                case "decrypt": return Ca(OpSort.解密, s => s.DecryptAndVerifySign(args[1], args[2]), args[2]);
+                case "sign": return Ca(OpSort.签名, s => s.Sign(args[1]), args[1]);
+                case "verify":
+                    GIssuance.SecurityService<ISecurityAutoXml>().VerifySign(args[1]);
+                    Console.WriteLine("verified: " + args[1]);
+                    return 0;
+            }
+            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file>");
+            return 2;
+        }
+        catch (Exception ex)
+        {
+            Console.Error.WriteLine("failed: " + ex.Message);
+            return 1;
+        }
+    }
+
+    /// <summary>A CA session as the host runs one: Init, the action, Close (false after a failure).</summary>
+    static int Ca(OpSort sort, Action<ISecurityAutoXml> action, string file)
+    {
+        var security = GIssuance.SecurityService<ISecurityAutoXml>();
+        if (!security.Init(sort)) return 1;
+        try
+        {
+            action(security);
+            security.Close(true);
+        }
+        catch
+        {
+            security.Close(false);
+            throw;
+        }
+        Report(file);
+        return 0;
+    }
+
+    static void Report(string file)
+    {
+        string caxml = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), Path.GetFileNameWithoutExtension(file) + "CaInfo.xml");
+        Console.WriteLine("{0}: {1} bytes, MD5 {2}", file, new FileInfo(file).Length, SecurityHelper.MD5FileHash(file));
+        if (!File.Exists(caxml)) return;
+        var info = new ExCAInfoXmlModel(caxml);
+        Console.WriteLine("{0}: signed by {1}; envelopes for {2}", caxml, string.Join(", ", info.数字签名.Select(s => s.签名证书厂家)),
+            string.Join(", ", info.加密信封.SelectMany(e => e.信封项).Select(i => i.加密证书厂家)));
+    }
+}
