@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using AxiWebAssistLib;
-using DALMELIO.Framework.ServiceManager;
+using static DALMELIO.Framework.ServiceManager;
 using AxRS_CertSafeLib;
 
 namespace DALMELIO.Signature.MidaDor

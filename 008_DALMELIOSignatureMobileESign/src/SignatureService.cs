@@ -1,4 +1,5 @@
 using DALMELIO.Framework;
+using DALMELIO.Signature.ZenvaRo;
 using System;
 using System.Windows.Forms;
 

@@ -1,6 +1,7 @@
 using DALMELIO.Framework;
 using System;
 using System.Windows.Forms;
+using Win32Helper = DALMELIO.Framework.WinAPIHelper;
 
 namespace DALMELIO.Signature.EvtaLin
 {

@@ -1,7 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using DALMELIO.Framework.ServiceManager;
+using static DALMELIO.Framework.ServiceManager;
+using Win32Helper = DALMELIO.Framework.WinAPIHelper;
 
 namespace DALMELIO.Signature.ZenvaRo
 {
@@ -23,6 +24,8 @@ namespace DALMELIO.Signature.ZenvaRo
             {
                 InitializeComponent();
                 InitArgs();
+                axPDF2018.OnAddSignature += axSPApplication1_OnAddSignature;
+                axPDF2018.OnDelSignature += axSPApplication1_OnDelSignature;
                 Load += SignBrowser_Load;
                 // Resets the floating-point state once the viewer control and its add-ins are
                 // loaded, since native components can change it.

@@ -4,9 +4,11 @@
 //   decrypt <source> <dest>   open a sealed bid file: Init, DecryptAndVerifySign, Close
 //   sign <file>               sign a file: Init, Sign, Close
 //   verify <file>             check a file against its CaInfo.xml: VerifySign
+//   seal <pdf>                choose the seal plug-in, seal the PDF in its window; on closing: save, count the seals
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using DALMELIO.Framework;
 
 static class Program
@@ -21,12 +23,13 @@ static class Program
                 case "encrypt": return Ca(OpSort.封装, s => s.SignAndEncrypt(args[1], args[2]), args[2]);
                 case "decrypt": return Ca(OpSort.解密, s => s.DecryptAndVerifySign(args[1], args[2]), args[2]);
                 case "sign": return Ca(OpSort.签名, s => s.Sign(args[1]), args[1]);
+                case "seal": return Seal(args[1]);
                 case "verify":
                     GIssuance.SecurityService<ISecurityAutoXml>().VerifySign(args[1]);
                     Console.WriteLine("verified: " + args[1]);
                     return 0;
             }
-            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file>");
+            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file> | seal <pdf>");
             return 2;
         }
         catch (Exception ex)
@@ -52,6 +55,26 @@ static class Program
             throw;
         }
         Report(file);
+        return 0;
+    }
+
+    /// <summary>The host's seal window: the region's seal plug-in embedded in a window with the PDF open for sealing.</summary>
+    static int Seal(string pdf)
+    {
+        if (!GSignature.SelectSignature()) return 1;
+        var form = new Form { Text = "签章 - " + Path.GetFileName(pdf), Width = 1000, Height = 760 };
+        form.Shown += (s, e) =>
+        {
+            GSignature.Service.BindWindow((long)form.Handle, form.ClientSize.Width, form.ClientSize.Height);
+            GSignature.Service.Open(pdf, true, true);
+        };
+        form.FormClosing += (s, e) =>
+        {
+            GSignature.SaveAllDocument();
+            GSignature.CloseAllDocument();
+            Console.WriteLine("{0}: {1} seal(s)", pdf, GSignature.GetSealCount(pdf));
+        };
+        Application.Run(form);
         return 0;
     }
 

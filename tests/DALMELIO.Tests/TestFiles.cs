@@ -36,3 +36,28 @@ namespace DALMELIO.Tests
         }
     }
 }
+
+namespace DALMELIO.Tests
+{
+    static class TestPdf
+    {
+        /// <summary>Writes a PDF with one page per text.</summary>
+        public static string Write(string path, params string[] pages)
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            using (var fs = System.IO.File.Create(path))
+            {
+                var doc = new iTextSharp.text.Document();
+                iTextSharp.text.pdf.PdfWriter.GetInstance(doc, fs);
+                doc.Open();
+                foreach (var text in pages)
+                {
+                    doc.Add(new iTextSharp.text.Paragraph(text));
+                    doc.NewPage();
+                }
+                doc.Close();
+            }
+            return path;
+        }
+    }
+}
