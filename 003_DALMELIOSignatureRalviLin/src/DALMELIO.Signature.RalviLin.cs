@@ -11,6 +11,8 @@ namespace DALMELIO.Signature.RalviLin
         private SignBrowser frm = new SignBrowser();
         public SignatureService()
         {
+            // 先创建窗口句柄，BindWindow等通过Invoke调用窗口
+            _ = frm.Handle;
         }
 
         public bool InitService()
@@ -28,8 +30,8 @@ namespace DALMELIO.Signature.RalviLin
              // calls must run on the thread that created them.
              frm.Invoke(new MethodInvoker(() =>
             {
-                Win32Helper.SetParent(frm.Handle, new IntPtr(handle));
-                Win32Helper.MoveWindow(frm.Handle, 0, 0, width,height, false);
+                WinAPIHelper.SetParent(frm.Handle, new IntPtr(handle));
+                WinAPIHelper.MoveWindow(frm.Handle, 0, 0, width,height, false);
                 // Opacity is set to 1 before Show so the form is visible once embedded.
                 frm.Opacity = 1;
                 frm.Show();
@@ -42,7 +44,7 @@ namespace DALMELIO.Signature.RalviLin
             frm.Invoke(new MethodInvoker(() =>
             {
                 // Position stays at 0,0 inside the parent; only the size follows the host.
-                Win32Helper.MoveWindow(frm.Handle, 0, 0, width, height, false);
+                WinAPIHelper.MoveWindow(frm.Handle, 0, 0, width, height, false);
             }));
         }
 

@@ -43,9 +43,9 @@ namespace DALMELIO.Signature.RalviLin
 
         private object InvokeMethod(string fnName, object[] objParams)
         {
-            // Resolves the COM type by CLSID and invokes through reflection on the live OCX
-            // instance, so methods are reached late-bound by name.
-            Type ctrl = Type.GetTypeFromCLSID(new Guid("80699FE6-C4F4-44EE-BE77-9D4D10D9CB10"));
+            // Invokes through reflection on the live OCX instance, using its own type, so methods are
+            // reached late-bound by name.
+            Type ctrl = axCPdfViewClass1.GetOcx().GetType();
             return ctrl.InvokeMember(fnName,
                    BindingFlags.InvokeMethod | BindingFlags.NonPublic |
                    BindingFlags.Instance, null,

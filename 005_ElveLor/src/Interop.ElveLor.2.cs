@@ -111,8 +111,10 @@ namespace ElveLor
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x20)]
         void VALLEMEX_VerifySignFileAsync([MarshalAs(UnmanagedType.BStr)] string filePath, [MarshalAs(UnmanagedType.BStr)] string signdata, [MarshalAs(UnmanagedType.BStr)] string signcert);
         /// <summary>
-        /// DispId 0x21 is not declared in this interface, so no member here reaches that id.
+        /// Signature of the last VALLEMEX_SignFileAsync, once EVENT_FileSignFinish has fired.
         /// </summary>
+        [DispId(0x21)]
+        string asyncSignResult { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x22)]
         void VALLEMEX_ClearPin();
         /// <summary>

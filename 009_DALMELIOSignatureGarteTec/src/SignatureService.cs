@@ -62,6 +62,9 @@ namespace DALMELIO.Signature.GarteTec
                 case "E签宝移动CA":
                     service = new DALMELIO.Signature.MobileESign.SignatureService();
                     break;
+                case "新疆CA":
+                    service = new DALMELIO.Signature.RalviLin.SignatureService();
+                    break;
                 default:
                     throw new Exception(string.Format("{0}没有签章组件", name));
             }

@@ -23,12 +23,10 @@ namespace DALMELIO.Tests
         public static T Find<T>(Control root) where T : Control =>
             root is T t ? t : root.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
 
+        static System.Collections.Generic.IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
         /// <summary>Clicks the seal control's tool with that caption.</summary>
-        public static void Tool(Control host, string caption)
-        {
-            var app = Find<AxiStylePDF.AxSPApplication>(host);
-            app.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == caption).PerformClick();
-        }
+        public static void Tool(Control host, string caption) => All(host).OfType<Button>().Single(b => b.Text == caption && b.Visible).PerformClick();
 
         [Theory]
         [InlineData("瑞术CA", "介质盖章", "1")]
@@ -88,14 +86,36 @@ namespace DALMELIO.Tests
         [InlineData("pBtn_BraletorSW", typeof(DALMELIO.Signature.EvtaLin.SignBrowser))]
         [InlineData("pBtn_ESign", typeof(DALMELIO.Signature.ZenvaRo.SignBrowser))]
         [InlineData("pBtn_MobileESign", typeof(DALMELIO.Signature.ZenvaRo.SignBrowser))]
+        [InlineData("pBtn_RalviLin", typeof(DALMELIO.Signature.RalviLin.SignBrowser))]
         public void The_selector_reaches_the_chosen_plugin(string button, Type browser)
         {
             Ui.Answer<DALMELIO.Signature.GarteTec.frmSelect>(f => Ui.Click(f.Controls.Find(button, true).Single()));
             Assert.True(DALMELIO.Signature.GarteTec.SignatureService.ShowSelect());
             var service = new DALMELIO.Signature.GarteTec.SignatureService();
             using (var host = Host(service))
-                Assert.NotNull(host.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).SelectMany(c => c.Controls.Cast<Control>()).FirstOrDefault(c => c.GetType() == browser));
+                Assert.Contains(All(host), c => c.GetType() == browser);
             service.QuitService();
+        }
+
+        [Fact]
+        public void The_eSeals_plugin_seals_through_the_selector()
+        {
+            var dir = TestFiles.NewDir();
+            string pdf = TestPdf.Write(Path.Combine(dir, "bid.pdf"), "第一页"), plain = TestPdf.Write(Path.Combine(dir, "plain.pdf"), "无章");
+            Ui.Answer<DALMELIO.Signature.GarteTec.frmSelect>(f => Ui.Click(f.Controls.Find("pBtn_RalviLin", true).Single()));
+            Assert.True(DALMELIO.Signature.GarteTec.SignatureService.ShowSelect());
+            var service = new DALMELIO.Signature.GarteTec.SignatureService();
+            using (var host = Host(service))
+            {
+                Assert.Equal(0, service.GetSealCount(plain));
+                service.Open(pdf, true, true);
+                Tool(host, "盖章");
+                service.Save();
+                Assert.Equal(1, service.GetSealCount(pdf));
+                service.Close();
+                Assert.Equal(1, service.GetSealCount(pdf));
+                service.QuitService();
+            }
         }
 
         [Fact]
