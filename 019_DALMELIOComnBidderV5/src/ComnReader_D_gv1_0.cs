@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using DALMELIO.Framework;
-using DALMELIO.Framework.ServiceManager;
+using static DALMELIO.Framework.ServiceManager;
 using System.Xml;
 
 namespace DALMELIO.ComnBidderV5

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DALMELIO.Framework;
-using DALMELIO.Framework.GIssuance;
+using static DALMELIO.Framework.GIssuance;
 
 namespace DALMELIO.ComnBidderV5
 {

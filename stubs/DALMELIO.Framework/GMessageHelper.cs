@@ -1,4 +1,4 @@
-// Stand-in for the host platform (DALMELIO.Framework): the host's dialogs.
+// Stand-in for the host platform (DALMELIO.Framework): the host's dialogs and message boxes (WinForms).
 using System;
 using System.Windows.Forms;
 
@@ -11,6 +11,18 @@ namespace DALMELIO.Framework
         {
             return owner == IntPtr.Zero ? form.ShowDialog() : form.ShowDialog(new HostWindow(owner));
         }
+
+        /// <summary>Shows a window modally over the host (a WPF window, or a form where WPF does not run); true when confirmed.</summary>
+        public static bool ShowDialogWithBg(object window) =>
+            window is Form form ? form.ShowDialog() == DialogResult.OK : WpfViews.ShowDialog(window);
+
+        public static bool Question(string message) => MessageBox.Show(message, "提示", MessageBoxButtons.YesNo) == DialogResult.Yes;
+
+        public static void Success(string message) => MessageBox.Show(message, "提示");
+
+        public static void ShowSuccessInfo(string message) => Success(message);
+
+        public static void ShowWarningInfo(string message) => MessageBox.Show(message, "警告");
 
         class HostWindow : IWin32Window
         {

@@ -1,6 +1,8 @@
 // Stand-in for the host platform (DALMELIO.Framework): the service locator and its logging.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace DALMELIO.Framework
 {
@@ -15,6 +17,37 @@ namespace DALMELIO.Framework
 
         /// <summary>The folder of the host's programs and plug-ins.</summary>
         public static string ExesRoot => AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>The folder of the host's data.</summary>
+        public static string AppRoot => AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>Folders the host deletes when it quits.</summary>
+        public static ICollection<string> TempDirsClearOnQuit { get; } = new List<string>();
+
+        /// <summary>The running module.</summary>
+        public static object RModule { get; set; }
+
+        public static WorkBenchService WorkBenchService { get; } = new WorkBenchService();
+
+        public static SlnService SlnService { get; } = new SlnService();
+
+        /// <summary>Re-evaluates the workbench's flows and tools.</summary>
+        public static void UpdateWorkBench()
+        {
+            foreach (var pad in WorkBenchService.FlowPads.Cast<NavPad>().Concat(WorkBenchService.ToolPads)) pad.RaisePropertyChanged("Enabled");
+        }
+
+        /// <summary>Logs a user action with its details.</summary>
+        public static void LogAction(FnSort sort, Dictionary<string, string> details) =>
+            LoggerFacade.Write("ACTION", sort + " " + string.Join(", ", details.Select(d => d.Key + "=" + d.Value)));
+
+        public static void GuxLogFrameworkAction(FnSort sort, Dictionary<string, string> details) => LogAction(sort, details);
+
+        /// <summary>The view of a page model (PM_X shows as X, XPageModel as XPage).</summary>
+        public static System.Windows.Controls.UserControl CreatePage(WpfPageModel pageModel) => WpfViews.CreatePage(pageModel);
+
+        /// <summary>The window of a page model: its WPF window (PM_X as X) where WPF runs, else a WinForms form over the model.</summary>
+        public static object CreateWindow(WpfPageModel pageModel) => WpfViews.Available ? WpfViews.CreateWindow(pageModel) : new PageModelForm(pageModel);
 
         /// <summary>Debug mode of the host: plug-ins log their requests.</summary>
         public static bool IsDebug { get; set; }

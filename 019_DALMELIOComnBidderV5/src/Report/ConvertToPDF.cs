@@ -1,5 +1,5 @@
 using DALMELIO.Framework;
-using DALMELIO.Framework.ServiceManager;
+using static DALMELIO.Framework.ServiceManager;
 using System.Collections.Generic;
 using System.IO;
 

@@ -1,0 +1,40 @@
+// Stand-in for the host platform (DALMELIO.Framework): where WPF does not run (Mono), a page model's window is shown
+// as this WinForms form: its lists as grids, its texts as labels, and OK / cancel.
+using System.Collections;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace DALMELIO.Framework
+{
+    public class PageModelForm : Form
+    {
+        public PageModelForm(WpfPageModel pageModel)
+        {
+            PageModel = pageModel;
+            Text = pageModel.GetType().Name;
+            ClientSize = new Size(640, 420);
+            StartPosition = FormStartPosition.CenterScreen;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            var cancel = new Button { Text = "退出", DialogResult = DialogResult.Cancel };
+            var ok = new Button { Text = "确定", DialogResult = DialogResult.OK };
+            buttons.Controls.AddRange(new Control[] { cancel, ok });
+            AcceptButton = ok;
+            CancelButton = cancel;
+            var body = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, AutoScroll = true };
+            foreach (var p in pageModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                object value = p.GetValue(pageModel);
+                if (value is IList list)
+                    body.Controls.Add(new DataGridView { Name = p.Name, DataSource = list, Width = 600, Height = 300, AllowUserToAddRows = false });
+                else if (value is string s)
+                    body.Controls.Add(new Label { Name = p.Name, Text = s, AutoSize = true, ForeColor = Color.Red });
+            }
+            Controls.Add(body);
+            Controls.Add(buttons);
+        }
+
+        public WpfPageModel PageModel { get; }
+    }
+}
