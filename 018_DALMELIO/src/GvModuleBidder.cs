@@ -1,5 +1,6 @@
 using DALMELIO.ComnBidderV5;
 using DALMELIO.Framework;
+using static DALMELIO.Framework.DataModel<DALMELIO.ComnBidderV5.DModel>;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;

@@ -1,5 +1,6 @@
 using DALMELIO.ComnBidderV5;
 using DALMELIO.Framework;
+using static DALMELIO.Framework.DataModel<DALMELIO.ComnBidderV5.DModel>;
 
 namespace DALMELIO.在线编标版政采.投标
 {

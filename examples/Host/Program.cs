@@ -5,6 +5,8 @@
 //   sign <file>               sign a file: Init, Sign, Close
 //   verify <file>             check a file against its CaInfo.xml: VerifySign
 //   seal <pdf>                choose the seal plug-in, seal the PDF in its window; on closing: save, count the seals
+//   tender <file> <workdir>   a new bid: the region's module accepts the tender file, a solution is made in workdir,
+//                             the module makes its model and imports the tender, the solution is saved
 using System;
 using System.IO;
 using System.Linq;
@@ -24,12 +26,13 @@ static class Program
                 case "decrypt": return Ca(OpSort.解密, s => s.DecryptAndVerifySign(args[1], args[2]), args[2]);
                 case "sign": return Ca(OpSort.签名, s => s.Sign(args[1]), args[1]);
                 case "seal": return Seal(args[1]);
+                case "tender": return Tender(args[1], args[2]);
                 case "verify":
                     GIssuance.SecurityService<ISecurityAutoXml>().VerifySign(args[1]);
                     Console.WriteLine("verified: " + args[1]);
                     return 0;
             }
-            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file> | seal <pdf>");
+            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file> | seal <pdf> | tender <file> <workdir>");
             return 2;
         }
         catch (Exception ex)
@@ -76,6 +79,41 @@ static class Program
         };
         Application.Run(form);
         return 0;
+    }
+
+    /// <summary>The host's part for a new bid, then what reached the module's model.</summary>
+    static int Tender(string file, string workDir)
+    {
+        var module = GModulesManager.CreateModule<GTBSolutionBase>();
+        if (!module.AcceptAndVerifyZBFileForComn(file))
+        {
+            Console.Error.WriteLine("refused: {0} (the reason is in logs/host.log)", file);
+            return 1;
+        }
+        Console.WriteLine("accepted: {0} by {1} {2}", file, module.GetType().Name, module.Version);
+        ServiceManager.SlnService.CreateSln(workDir, Path.GetFileNameWithoutExtension(file));
+        module.CreateModel();
+        module.SyncZBData(file);
+        ServiceManager.SlnService.SaveSln();
+        var model = DALMELIO.ComnBidderV5.DModel.Current;
+        var info = model.招标信息;
+        Console.WriteLine("项目: {0} ({1}), {2}, {3}/{4}", info.项目名称, info.项目编号, info.标段名称, info.地区, info.专业);
+        Console.WriteLine("招标文件: {0}", Path.Combine(workDir, info.招标文件.路径));
+        Console.WriteLine("报价: {0}", string.Join("; ", model.投标报价列表.Select(p => $"{p.报价序号} {p.报价名称} {p.报价方式}")));
+        Console.WriteLine("开标一览表: {0}", string.Join("; ", model.一信封开标信息列表.Concat(model.二信封开标信息列表).Select(p => $"{p.信息名称} ({p.信息类型})")));
+        Console.WriteLine("投标文件:");
+        PrintTree(model.一信封投标文件.Concat(model.二信封投标文件).Concat(model.投标清单), "  ");
+        Console.WriteLine("solution: {0}", ServiceManager.SlnService.CurrentSln.SlnFile);
+        return 0;
+    }
+
+    static void PrintTree(System.Collections.Generic.IEnumerable<DALMELIO.ComnBidderV5.G7节点> nodes, string indent)
+    {
+        foreach (var node in nodes)
+        {
+            Console.WriteLine("{0}{1} {2} [{3}]", indent, node.节点序号, node.节点名称, node.GetType().Name);
+            PrintTree(node.下级节点, indent + "  ");
+        }
     }
 
     static void Report(string file)

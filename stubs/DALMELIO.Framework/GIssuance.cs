@@ -11,12 +11,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
+using Newtonsoft.Json;
 
 namespace DALMELIO.Framework
 {
@@ -54,6 +57,65 @@ namespace DALMELIO.Framework
                 using (var schema = XmlReader.Create(xsd)) settings.Schemas.Add(null, schema);
                 settings.ValidationEventHandler += (s, e) => throw new Exception(string.Format("{0}校验失败：{1}", Path.GetFileName(xml), e.Message));
                 using (var reader = XmlReader.Create(xml, settings)) while (reader.Read()) { }
+            }
+        }
+
+        public static class File
+        {
+            /// <summary>Deletes a folder and everything in it; nothing happens when it is absent.</summary>
+            public static void FolderDelete(string folder) => GFileHelper.DirectoryDelete(folder, 5);
+
+            /// <summary>Copies a file over an existing one, making the destination folder.</summary>
+            public static void FileCopy(string source, string dest) => GFileHelper.FileCopy(source, dest, 5);
+        }
+
+        /// <summary>
+        /// Zips and bid files. A bid file is the zip of the 标书 folder whose zip comment (the end-of-central-directory
+        /// comment) holds a ZipComment as UTF-8 JSON; both generated kinds are marked as bid files (文件标识 KB_TB) and the
+        /// kind is kept in 文件备注.
+        /// </summary>
+        public static class Zip
+        {
+            public static void ZipFolder(string folder, string zipFile)
+            {
+                GFileHelper.FileDelete(zipFile, 5);
+                ZipFile.CreateFromDirectory(folder, zipFile);
+            }
+
+            public static void BuildBidFile(string folder, string destFile, BidSort sort)
+            {
+                var comment = new ZipComment
+                {
+                    专业标识 = ServiceManager.Region.专业标识,
+                    文件标识 = sort == BidSort.ZB ? sort.Name() : BidSort.KB_TB.Name(),
+                    工具版本号 = typeof(GIssuance).Assembly.GetName().Version.ToString(),
+                    专业名称 = ServiceManager.Region.地区.名称,
+                    文件备注 = sort.Name(),
+                };
+                ZipFolder(folder, destFile);
+                var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(comment));
+                using (var stream = new FileStream(destFile, FileMode.Open))
+                {
+                    stream.Seek(-2, SeekOrigin.End);
+                    stream.Write(BitConverter.GetBytes((ushort)bytes.Length), 0, 2);
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+            }
+
+            /// <summary>The comment of a bid file; throws when the file has none.</summary>
+            public static ZipComment ReadComment(string file)
+            {
+                var bytes = System.IO.File.ReadAllBytes(file);
+                for (int i = bytes.Length - 22; i >= 0; i--)
+                {
+                    if (BitConverter.ToUInt32(bytes, i) == 0x06054b50 && i + 22 + BitConverter.ToUInt16(bytes, i + 20) == bytes.Length)
+                    {
+                        var length = BitConverter.ToUInt16(bytes, i + 20);
+                        if (length == 0) break;
+                        return JsonConvert.DeserializeObject<ZipComment>(Encoding.UTF8.GetString(bytes, i + 22, length));
+                    }
+                }
+                throw new Exception(string.Format("文件[{0}]没有文件说明", Path.GetFileName(file)));
             }
         }
 
@@ -149,5 +211,15 @@ namespace DALMELIO.Framework
                 return true;
             }
         }
+    }
+
+    /// <summary>The comment of a bid file: whose region and what kind of file it is, and what made it.</summary>
+    public class ZipComment
+    {
+        public string 专业标识 { get; set; }
+        public string 文件标识 { get; set; }
+        public string 工具版本号 { get; set; }
+        public string 专业名称 { get; set; }
+        public string 文件备注 { get; set; }
     }
 }

@@ -95,6 +95,9 @@ namespace DALMELIO.Framework
 
         public static event EventHandler FileChanged;
 
+        /// <summary>The host's enterprise library (企业库), whose picker fills a chapter with chosen material.</summary>
+        public static EnterpriseLibrary QYK { get; } = new EnterpriseLibrary();
+
         /// <summary>Makes a new data model the current one.</summary>
         public static void Init<T>() where T : DataModel<T>, new()
         {
@@ -111,6 +114,12 @@ namespace DALMELIO.Framework
 
         /// <summary>Tells that a chapter file changed.</summary>
         public static void RaiseFileChanged() => FileChanged?.Invoke(null, EventArgs.Empty);
+    }
+
+    /// <summary>The host's enterprise library. Its picker is a host window that does not run here: a plain stand-in that says so.</summary>
+    public class EnterpriseLibrary
+    {
+        public void Execute(string selectFunc) => throw new NotSupportedException(string.Format("企业库不可用（{0}）", selectFunc));
     }
 
     public static class GNotifyManager

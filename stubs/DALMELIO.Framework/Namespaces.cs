@@ -4,3 +4,4 @@ namespace DALMELIO.Framework.Extensions { internal static class NamespaceMarker 
 namespace DALMELIO.Framework.Message { internal static class NamespaceMarker { } }
 namespace DALMELIO.Framework.Expression { internal static class NamespaceMarker { } }
 namespace DALMELIO.Framework.Data.Sqlite { internal static class NamespaceMarker { } }
+namespace DALMELIO.Framework.GControls.UControl.Winform { internal static class NamespaceMarker { } }

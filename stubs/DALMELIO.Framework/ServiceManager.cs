@@ -29,7 +29,7 @@ namespace DALMELIO.Framework
 
         public static WorkBenchService WorkBenchService { get; } = new WorkBenchService();
 
-        public static SlnService SlnService { get; } = new SlnService();
+        public static SolutionService SlnService { get; } = new SolutionService();
 
         /// <summary>Re-evaluates the workbench's flows and tools.</summary>
         public static void UpdateWorkBench()

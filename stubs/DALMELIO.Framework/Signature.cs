@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace DALMELIO.Framework
 {
@@ -58,5 +59,34 @@ namespace DALMELIO.Framework
         public static void SaveAllDocument() => Service.Save();
 
         public static void CloseAllDocument() => Service.Close();
+    }
+
+    /// <summary>
+    /// The host's sealing view: a window that embeds the region's seal plug-in (IProcessDocument.BindWindow) and shows one
+    /// PDF in it. The host's view is WPF; this stand-in's window is WinForms so that it runs here too.
+    /// </summary>
+    public class ProcessDocumentBrowser
+    {
+        Form host;
+
+        /// <summary>The seal plug-in's window is attached.</summary>
+        public bool IsBinded { get; private set; }
+
+        public void OpenDocument(string file, bool sign, bool bookmark)
+        {
+            if (host == null || host.IsDisposed) host = new Form { Text = Path.GetFileName(file), Width = 1000, Height = 760 };
+            host.Show();
+            IsBinded = GSignature.Service.BindWindow((long)host.Handle, host.ClientSize.Width, host.ClientSize.Height) != 0;
+            GSignature.Service.Open(file, sign, bookmark);
+        }
+
+        /// <summary>Saves what was sealed and closes the document and the window.</summary>
+        public void CloseDocument()
+        {
+            GSignature.SaveAllDocument();
+            GSignature.CloseAllDocument();
+            IsBinded = false;
+            host?.Hide();
+        }
     }
 }

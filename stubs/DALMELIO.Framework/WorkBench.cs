@@ -141,14 +141,19 @@ namespace DALMELIO.Framework
         public string SlnFile => Path.Combine(WorkDir, SlnName + ".gsln");
     }
 
-    public class SlnService
+    public class SolutionService
     {
         public Solution CurrentSln { get; private set; }
 
-        /// <summary>Starts a solution in a work folder.</summary>
+        /// <summary>Starts a solution in a work folder, into which the modules' work-folder templates (the WorkDir folder
+        /// beside the host's programs) are copied.</summary>
         public Solution CreateSln(string workDir, string slnName)
         {
             Directory.CreateDirectory(workDir);
+            var templates = Path.Combine(ServiceManager.ExesRoot, "WorkDir");
+            if (Directory.Exists(templates))
+                foreach (var file in Directory.GetFiles(templates, "*", SearchOption.AllDirectories))
+                    GFileHelper.FileCopy(file, Path.Combine(workDir, file.Substring(templates.Length + 1)));
             return CurrentSln = new Solution { WorkDir = Path.GetFullPath(workDir), SlnName = slnName };
         }
 

@@ -38,6 +38,11 @@ namespace DALMELIO.Framework
         }
 
         public static void CloseWindow(object window) => (window as Window)?.Close();
+
+        public static void Invoke(Action action)
+        {
+            if (Application.Current == null) action(); else Application.Current.Dispatcher.Invoke(action);
+        }
     }
 
     /// <summary>The host's page container.</summary>

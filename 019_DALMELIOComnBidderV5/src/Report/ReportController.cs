@@ -103,7 +103,7 @@ namespace DALMELIO.ComnBidderV5.Report
                 PdfPTable pdfTable = new PdfPTable(datatable.Columns.Count);
                 float[] widths = new float[] { 1f, 2f, 2f, 2f, 2f };
                 pdfTable.SetWidths(widths);
-                PdfPCell pdfCell = new PdfPCell(new Phrase(datatable.TableName, PdfChnFont.GetChnFont(15f, Font.BOLD, BaseColor.BLACK)))
+                PdfPCell pdfCell = new PdfPCell(new Phrase(datatable.TableName, PdfChnFont.GetChnFont(15f, Font.BOLD, BaseColor.Black)))
                 {
                     Colspan = datatable.Columns.Count,
                     Padding = 10f,
@@ -119,7 +119,7 @@ namespace DALMELIO.ComnBidderV5.Report
                         Padding = 5f,
                         HorizontalAlignment = 1,
                         VerticalAlignment = 1,
-                        BackgroundColor = BaseColor.LIGHT_GRAY
+                        BackgroundColor = BaseColor.LightGray
                     };
 
                     pdfTable.AddCell(pdfCell);

@@ -239,7 +239,7 @@ namespace DALMELIO.ComnBidderV5.Report
                         }
                     }
 
-                });
+                }, null);
                 return result;
             }
             catch

@@ -1,0 +1,42 @@
+using DALMELIO.Framework;
+using System.Collections.Generic;
+using System.Xml.Linq;
+
+namespace DALMELIO.ComnBidderV5.Report
+{
+    /// <summary>
+    /// Reads a report template: the root's attributes give the page (Name, Title, Description,
+    /// PageSize, Orientation, Margin*, PageEvent) and its children the items, read as a block's.
+    /// </summary>
+    public class ReportPreProcessor : IReportPreProcessor
+    {
+        public IReport PreProcess(string templatePath, string conn, List<IParameter> parameters, string connType)
+        {
+            var root = XDocument.Load(templatePath).Root;
+            var report = new Report
+            {
+                Name = Attribute(root, "Name", ""),
+                Title = Attribute(root, "Title", ""),
+                Description = Attribute(root, "Description", ""),
+                Connection = conn,
+                ConnType = connType,
+                Parameters = parameters,
+                PageSize = iTextSharp.text.PageSize.GetRectangle(Attribute(root, "PageSize", "A4")),
+                Orientation = Attribute(root, "Orientation", "Portrait"),
+                PageEvent = Attribute(root, "PageEvent", ""),
+                MarginTop = (float)Attribute(root, "MarginTop", "36").ToSafeDouble(),
+                MarginBottom = (float)Attribute(root, "MarginBottom", "36").ToSafeDouble(),
+                MarginLeft = (float)Attribute(root, "MarginLeft", "36").ToSafeDouble(),
+                MarginRight = (float)Attribute(root, "MarginRight", "36").ToSafeDouble(),
+                BaseFont = PdfChnFont.GetiTextPdfBaseFont(),
+            };
+            report.ReportItems = new ReportBlock(root, report).ReportItems;
+            return report;
+        }
+
+        static string Attribute(XElement element, string name, string defaultValue)
+        {
+            return element.Attribute(name) != null ? element.Attribute(name).Value : defaultValue;
+        }
+    }
+}
