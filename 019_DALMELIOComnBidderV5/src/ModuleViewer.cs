@@ -679,7 +679,7 @@ namespace DALMELIO.ComnBidderV5
                             //创建索引
                             foreach (var item in nodes)
                             {
-                                cmd.CommandText = string.Format("CREATE INDEX '{0}_{1}' ON '{2}'({3})", name, item.Key, name, item.Key);
+                                cmd.CommandText = string.Format("CREATE INDEX IF NOT EXISTS '{0}_{1}' ON '{2}'({3})", name, item.Key, name, item.Key);
                                 cmd.ExecuteNonQuery();
                             }
                         }
@@ -702,7 +702,6 @@ namespace DALMELIO.ComnBidderV5
                         {
                             nodes[original] = _pid;
                         }
-                        reader.Skip();
                         cmd.Dispose();
                     }
                 }

@@ -36,7 +36,6 @@ namespace DALMELIO.ComnBidderV5.Report
                 if (report.PageEvent == "TwoColumnHeaderFooter")
                 {
                     TwoColumnHeaderFooter headerFooter = new TwoColumnHeaderFooter();
-                    writer.PageEvent = headerFooter;
                     headerFooter.Title = report.Title;
                     headerFooter.HeaderFont = FontFactory.GetFont("Courier-Bold", 10f, Font.BOLD);
                     headerFooter.HeaderLeft = report.Name;
@@ -46,7 +45,6 @@ namespace DALMELIO.ComnBidderV5.Report
                 if (report.PageEvent == "RecipeHeader")
                 {
                     RecipeHeader headerFooter = new RecipeHeader();
-                    writer.PageEvent = headerFooter;
                     headerFooter.Title = report.Title;
                     headerFooter.HeaderFont = FontFactory.GetFont("Courier-Bold", 10f, Font.BOLD);
                     headerFooter.HeaderLeft = report.Name;
