@@ -90,7 +90,7 @@ namespace DALMELIO.ComnBidderV5
 			}
 			// TrimStart('/') removes the leading slash left when the group name is empty, so
 			// "/Name" becomes "Name". Sealing is required for every node whose IsAB is false.
-			var menus = files.Select(node => new NavMenu(string.Format("{0}/{1}", groupname, node.节点名称).TrimStart('/'), new SignaturePageModel(node.OutputFilePath(), node.IsAB == false, true), ""));
+			var menus = files.Select(node => new NavMenu(string.Format("{0}/{1}", groupname, node.节点名称).TrimStart('/'), new SignaturePageModel(node.OutputFilePath(), node.IsAB == false, true, true), ""));
 			return menus;
 		}
 
@@ -118,8 +118,8 @@ namespace DALMELIO.ComnBidderV5
 				// If no outline carries any files, nothing is merged and the sign mark is not
 				// synced. The node then still counts as changed the next time.
 				if (!lines.Contains(p => p.FilesCount() > 0)) return;
-				// Every parallel merge is handed this same temp.pdf path in the executable folder.
-				var saveFile = Path.Combine(ServiceManager.ExesRoot, "temp.pdf");
+				// Each parallel merge writes its own temp file in the executable folder.
+				var saveFile = Path.Combine(ServiceManager.ExesRoot, $"temp_{node.唯一标识}.pdf");
 				new PDFMerger().MergePdfFilesInsertFileName(saveFile, node.OutputFilePath(), lines, false, false, false, false, PDFHelper.InsertNewLines(Watermark, 94));
 				// The sign mark is synced only after the merge succeeds, which clears this node's
 				// changed count.

@@ -163,7 +163,7 @@ namespace DALMELIO.ComnBidderV5
             GFileHelper.FileDelete(WorkDir("标书\\Stage1.zip"), 5);
             GIssuance.SecurityService<ISecurityAutoXml>().SignAndEncrypt(WorkDir("标书\\Stage2.zip"), WorkDir("标书\\Stage2.enc"));
             GFileHelper.FileDelete(WorkDir("标书\\Stage2.zip"), 5);
-            GFileHelper.FileDelete(WorkDir("标书\\Structure.xml"), 5);
+            GFileHelper.FileDelete(WorkDir("标书\\structure.xml"), 5);
             ScanAndRunCompileToCreateStructure(xdm, list);
             GIssuance.Zip.BuildBidFile(WorkDir("标书"), Path.ChangeExtension(filename, ServiceManager.Region.扩展名.投标文件), BidSort.二信封加密投标文件);
             pTask.Percent = 95;
@@ -217,7 +217,7 @@ namespace DALMELIO.ComnBidderV5
             pTask.WorkName = "加密标书";
             GIssuance.SecurityService<ISecurityAutoXml>().SignAndEncrypt(WorkDir("标书\\Stage1.zip"), WorkDir("标书\\Stage1.enc"));
             GFileHelper.FileDelete(WorkDir("标书\\Stage1.zip"), 5);
-            GFileHelper.FileDelete(WorkDir("标书\\Structure.xml"), 5);
+            GFileHelper.FileDelete(WorkDir("标书\\structure.xml"), 5);
             ScanAndRunCompileToCreateStructure(xdm, list);
             GIssuance.Zip.BuildBidFile(WorkDir("标书"), Path.ChangeExtension(filename, ServiceManager.Region.扩展名.投标文件), BidSort.二信封加密投标文件);
             pTask.Percent = 95;
@@ -237,7 +237,7 @@ namespace DALMELIO.ComnBidderV5
             // encrypted passes.
             xdm.文件组成列表 = new System.Collections.Generic.List<MFile>(list);
             xdm.文件组成列表.AddRange(lastdirfiles);
-            GIssuance.Xml.RunCompileAndValidate(WorkDir("标书生成\\模板\\Structure.xml"), WorkDir("标书\\Structure.xml"), WorkDir("标书生成\\Structure.xsd"), xdm, typeof(DataInterfaceExtension));
+            GIssuance.Xml.RunCompileAndValidate(WorkDir("标书生成\\模板\\Structure.xml"), WorkDir("标书\\structure.xml"), WorkDir("标书生成\\Structure.xsd"), xdm, typeof(DataInterfaceExtension));
         }
 
         /// <summary>

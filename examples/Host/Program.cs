@@ -7,6 +7,7 @@
 //   seal <pdf>                choose the seal plug-in, seal the PDF in its window; on closing: save, count the seals
 //   tender <file> <workdir>   a new bid: the region's module accepts the tender file, a solution is made in workdir,
 //                             the module makes its model and imports the tender, the solution is saved
+//   view <file>               the region's viewer accepts a tender or bid file and opens it; prints its documents
 using System;
 using System.IO;
 using System.Linq;
@@ -27,12 +28,13 @@ static class Program
                 case "sign": return Ca(OpSort.签名, s => s.Sign(args[1]), args[1]);
                 case "seal": return Seal(args[1]);
                 case "tender": return Tender(args[1], args[2]);
+                case "view": return View(args[1]);
                 case "verify":
                     GIssuance.SecurityService<ISecurityAutoXml>().VerifySign(args[1]);
                     Console.WriteLine("verified: " + args[1]);
                     return 0;
             }
-            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file> | seal <pdf> | tender <file> <workdir>");
+            Console.Error.WriteLine("usage: Host encrypt <source> <dest> | decrypt <source> <dest> | sign <file> | verify <file> | seal <pdf> | tender <file> <workdir> | view <file>");
             return 2;
         }
         catch (Exception ex)
@@ -104,6 +106,22 @@ static class Program
         Console.WriteLine("投标文件:");
         PrintTree(model.一信封投标文件.Concat(model.二信封投标文件).Concat(model.投标清单), "  ");
         Console.WriteLine("solution: {0}", ServiceManager.SlnService.CurrentSln.SlnFile);
+        return 0;
+    }
+
+    /// <summary>The host's part for the viewer, then the documents it opened.</summary>
+    static int View(string file)
+    {
+        var viewer = GModulesManager.CreateModule<GEBViewerBase>();
+        if (!viewer.AcceptFileForComn(file))
+        {
+            Console.Error.WriteLine("refused: {0} (the reason is in logs/host.log)", file);
+            return 1;
+        }
+        viewer.CreateModel();
+        var page = (NavTreeMainPageModel)viewer.AcceptAndOpen(file);
+        foreach (var menu in page.Menus)
+            Console.WriteLine("{0}: {1}", menu.Header, (menu.PageModel as LookDocumentPageModel)?.File);
         return 0;
     }
 

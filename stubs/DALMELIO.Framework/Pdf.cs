@@ -148,7 +148,7 @@ namespace DALMELIO.Framework
             var html = Regex.Replace(File.ReadAllText(htmlTemplate), @"<(script|style)[^>]*>.*?</\1>|<br\s*/?>|</(p|div|tr|h\d|li)>", "\n", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             var text = WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]+>", ""));
             var lines = text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0);
-            PdfChnFont.WriteText(pdf, lines.Concat(pageModel.KVDB.Select(p => p.Key + "：" + p.Value)));
+            PdfChnFont.WriteText(pdf, lines.Concat((pageModel?.KVDB ?? new Dictionary<string, string>()).Select(p => p.Key + "：" + p.Value)));
         }
     }
 

@@ -86,7 +86,6 @@ namespace DALMELIO.Framework
             GSignature.SaveAllDocument();
             GSignature.CloseAllDocument();
             IsBinded = false;
-            host?.Hide();
         }
     }
 }

@@ -67,8 +67,8 @@ namespace DALMELIO.Tests
             Assert.Equal(new[] { "金额报价", "费率报价" }, model.投标报价列表.Select(p => p.报价方式));
             Assert.Equal("数值", model.一信封开标信息列表.Single().信息类型);
             Assert.Empty(model.二信封开标信息列表);
-            var chapters = model.一信封投标文件.Single();
-            Assert.Equal("商务文件", chapters.节点名称);
+            Assert.Equal(new[] { "商务文件", "技术文件" }, model.一信封投标文件.Select(n => n.节点名称));
+            var chapters = model.一信封投标文件[0];
             var letter = Assert.IsType<HTML节点>(chapters.下级节点[0]);
             Assert.True(letter.HasTemplateFile);
             var form = Assert.IsType<PDF节点>(chapters.下级节点[1]);
