@@ -86,6 +86,7 @@ namespace DALMELIO.Framework
             GSignature.SaveAllDocument();
             GSignature.CloseAllDocument();
             IsBinded = false;
+            host?.Hide();
         }
     }
 }
