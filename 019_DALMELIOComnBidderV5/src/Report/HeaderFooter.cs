@@ -30,13 +30,8 @@ namespace DALMELIO.ComnBidderV5.Report
     /// <summary>
     /// Page header of one line: the Title centred above the page's content.
     /// </summary>
-    public class RecipeHeader : PdfPageEventHelper
+    public class RecipeHeader : TwoColumnHeaderFooter
     {
-        public string Title { get; set; }
-        public string HeaderLeft { get; set; }
-        public string HeaderRight { get; set; }
-        public Font HeaderFont { get; set; }
-
         public override void OnEndPage(PdfWriter writer, Document document)
         {
             ColumnText.ShowTextAligned(writer.DirectContent, Element.ALIGN_CENTER, new Phrase(Title ?? "", PdfChnFont.GetChnFont()),
