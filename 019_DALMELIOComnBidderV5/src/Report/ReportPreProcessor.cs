@@ -15,28 +15,23 @@ namespace DALMELIO.ComnBidderV5.Report
             var root = XDocument.Load(templatePath).Root;
             var report = new Report
             {
-                Name = Attribute(root, "Name", ""),
-                Title = Attribute(root, "Title", ""),
-                Description = Attribute(root, "Description", ""),
+                Name = ReportItem.Attribute(root, "Name", ""),
+                Title = ReportItem.Attribute(root, "Title", ""),
+                Description = ReportItem.Attribute(root, "Description", ""),
                 Connection = conn,
                 ConnType = connType,
                 Parameters = parameters,
-                PageSize = iTextSharp.text.PageSize.GetRectangle(Attribute(root, "PageSize", "A4")),
-                Orientation = Attribute(root, "Orientation", "Portrait"),
-                PageEvent = Attribute(root, "PageEvent", ""),
-                MarginTop = (float)Attribute(root, "MarginTop", "36").ToSafeDouble(),
-                MarginBottom = (float)Attribute(root, "MarginBottom", "36").ToSafeDouble(),
-                MarginLeft = (float)Attribute(root, "MarginLeft", "36").ToSafeDouble(),
-                MarginRight = (float)Attribute(root, "MarginRight", "36").ToSafeDouble(),
+                PageSize = iTextSharp.text.PageSize.GetRectangle(ReportItem.Attribute(root, "PageSize", "A4")),
+                Orientation = ReportItem.Attribute(root, "Orientation", "Portrait"),
+                PageEvent = ReportItem.Attribute(root, "PageEvent", ""),
+                MarginTop = (float)ReportItem.Attribute(root, "MarginTop", "36").ToSafeDouble(),
+                MarginBottom = (float)ReportItem.Attribute(root, "MarginBottom", "36").ToSafeDouble(),
+                MarginLeft = (float)ReportItem.Attribute(root, "MarginLeft", "36").ToSafeDouble(),
+                MarginRight = (float)ReportItem.Attribute(root, "MarginRight", "36").ToSafeDouble(),
                 BaseFont = PdfChnFont.GetiTextPdfBaseFont(),
             };
             report.ReportItems = new ReportBlock(root, report).ReportItems;
             return report;
-        }
-
-        static string Attribute(XElement element, string name, string defaultValue)
-        {
-            return element.Attribute(name) != null ? element.Attribute(name).Value : defaultValue;
         }
     }
 }

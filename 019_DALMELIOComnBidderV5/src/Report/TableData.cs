@@ -12,20 +12,13 @@ namespace DALMELIO.ComnBidderV5.Report
     /// table stands in (nested rows read the item's children),
     /// and with PageNumber="true" a footer showing the table's page number and page count.
     /// </summary>
-    public class TableData : ITableData
+    public class TableData : ReportItem, ITableData
     {
-        public IReport Report { get; set; }
-        public TableData(XElement reportItem, IReport report)
+        public TableData(XElement reportItem, IReport report) : base(reportItem, report, "DataTable")
         {
-            this.Report = report;
-            _XMLConfig = reportItem;
             Connection = report.Connection;
             var xmlns = reportItem.Name.Namespace;
-            if (reportItem.Attribute("Visible") != null)
-            {
-                Visible = reportItem.Attribute("Visible").Value;
-            }
-            PageNumber = reportItem.Attribute("PageNumber") != null && reportItem.Attribute("PageNumber").Value.ToSafeBoolean(false);
+            PageNumber = Attribute(reportItem, "PageNumber", "false").ToSafeBoolean(false);
             Widths = StringArray.GetWidths(reportItem.Attribute("Widths").Value);
             if (reportItem.Element(xmlns + "Header") != null)
             {
@@ -48,38 +41,12 @@ namespace DALMELIO.ComnBidderV5.Report
         /// </summary>
         public int CurrentTablePageNumber { get; set; }
 
-        public string Outline { set; get; }
-        public PdfOutline ParentOutline { get; set; }
-        public string TagName { get; set; }
-        public string DataSourceStr { get; set; }
-        public IDataSource ParentDataSource { get; set; }
-
-        private string _name = "DataTable";
-        public string Name
-        {
-            set { _name = value; }
-            get { return _name; }
-        }
-
-        public string Visible { get; set; }
-
-        private XElement _XMLConfig;
-        public XElement XMLConfig
-        {
-            get { return _XMLConfig; }
-            set { _XMLConfig = value; }
-        }
-
         TableHeaderFooterEvent _pageEvent;
         int _index;
 
-        public void GetPDFElement(Document document)
+        public override void GetPDFElement(Document document)
         {
-            var data = ParentDataSource;
-            if (!string.IsNullOrEmpty(Visible) && data != null && !data.GetValue(Visible).ToSafeBoolean(false))
-            {
-                return;
-            }
+            if (Hidden) return;
             var table = new PdfPTable(Widths.Length) { WidthPercentage = 100 };
             table.SetWidths(Widths);
             if (Header != null)
@@ -104,7 +71,7 @@ namespace DALMELIO.ComnBidderV5.Report
             _index = 0;
             foreach (var row in Rows)
             {
-                AddRows(table, row, data);
+                AddRows(table, row, ParentDataSource);
             }
             document.Add(table);
         }
