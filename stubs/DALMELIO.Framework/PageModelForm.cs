@@ -27,9 +27,19 @@ namespace DALMELIO.Framework
             {
                 object value = p.GetValue(pageModel);
                 if (value is IList list)
-                    body.Controls.Add(new DataGridView { Name = p.Name, DataSource = list, Width = 600, Height = 300, AllowUserToAddRows = false });
-                else if (value is string s)
-                    body.Controls.Add(new Label { Name = p.Name, Text = s, AutoSize = true, ForeColor = Color.Red });
+                {
+                    // Through a BindingSource: Mono's grid leaves the cells of a plain list read-only. A tick is
+                    // written to its row at once, so the page model's listeners hear of it.
+                    var grid = new DataGridView { Name = p.Name, DataSource = new BindingSource { DataSource = list }, Width = 600, Height = 300, AllowUserToAddRows = false };
+                    grid.CellContentClick += (s, e) => grid.EndEdit();
+                    body.Controls.Add(grid);
+                }
+                else if (value is string text)
+                {
+                    var label = new Label { Name = p.Name, Text = text, AutoSize = true, ForeColor = Color.Red };
+                    pageModel.PropertyChanged += (s, e) => { if (e.PropertyName == label.Name) label.Text = (string)p.GetValue(pageModel); };
+                    body.Controls.Add(label);
+                }
             }
             Controls.Add(body);
             Controls.Add(buttons);

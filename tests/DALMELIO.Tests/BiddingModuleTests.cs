@@ -83,14 +83,22 @@ namespace DALMELIO.Tests
             var error = Assert.Throws<Exception>(() => NewBid(tender));
             Assert.Equal("新建失败，没有选择标段（包）！", error.Message);
 
+            // The user ticks the second lot's box with the mouse: the red message clears and 确定 imports that lot.
+            IList<G7标段选择项> lots = null;
+            string message = null;
             Ui.Answer<PageModelForm>(f =>
             {
-                var lots = (IList<G7标段选择项>)((DataGridView)f.Controls.Find("标段信息列表", true).Single()).DataSource;
-                Assert.Equal(new[] { 1, 2, 3 }, lots.Select(l => l.RowNum));
-                lots[1].选择状态 = true;
+                var grid = (DataGridView)f.Controls.Find("标段信息列表", true).Single();
+                lots = (IList<G7标段选择项>)((BindingSource)grid.DataSource).List;
+                var box = grid.GetCellDisplayRectangle(grid.Columns["选择状态"].Index, 1, false);
+                Ui.MouseClick(grid, new System.Drawing.Point(box.X + box.Width / 2, box.Y + box.Height / 2));
+                message = f.Controls.Find("ErrorMsg", true).Single().Text;
                 f.AcceptButton.PerformClick();
             });
             var module = NewBid(tender);
+            Assert.Equal(new[] { 1, 2, 3 }, lots.Select(l => l.RowNum));
+            Assert.Equal(new[] { false, true, false }, lots.Select(l => l.选择状态));
+            Assert.Equal("", message);
             AssertImported(DModel.Current, "第2包");
             Assert.False(DModel.Current.招标信息.是否有清单);
         }
