@@ -1,6 +1,6 @@
 // The start: does the host's part for one action and prints what came out. The region's plug-ins come from the
 // framework stand-in (Region.json). Actions:
-//   encrypt <source> <dest>   seal a bid file: Init, SignAndEncrypt, Close
+//   encrypt <source> <dest>   seal a bid file as the module's issuing does: Init(生成标书), Sign, SignAndEncrypt, Close
 //   decrypt <source> <dest>   open a sealed bid file: Init, DecryptAndVerifySign, Close
 //   sign <file>               sign a file: Init, Sign, Close
 //   verify <file>             check a file against its CaInfo.xml: VerifySign
@@ -23,7 +23,7 @@ static class Program
         {
             switch (args.FirstOrDefault())
             {
-                case "encrypt": return Ca(OpSort.封装, s => s.SignAndEncrypt(args[1], args[2]), args[2]);
+                case "encrypt": return Ca(OpSort.生成标书, s => { s.Sign(args[1]); s.SignAndEncrypt(args[1], args[2]); }, args[2]);
                 case "decrypt": return Ca(OpSort.解密, s => s.DecryptAndVerifySign(args[1], args[2]), args[2]);
                 case "sign": return Ca(OpSort.签名, s => s.Sign(args[1]), args[1]);
                 case "seal": return Seal(args[1]);
