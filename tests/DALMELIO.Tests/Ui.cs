@@ -63,16 +63,18 @@ namespace DALMELIO.Tests
         }
 
         /// <summary>Clicks a control as the user would.</summary>
-        public static void Click(Control c) =>
-            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+        public static void Click(Control c) => Raise(c, "OnClick", EventArgs.Empty);
 
         /// <summary>A left click at a point of a control, raised as the window's mouse messages raise it.</summary>
         public static void MouseClick(Control c, System.Drawing.Point at)
         {
             var e = new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0);
             foreach (var name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
-                typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { e });
+                Raise(c, name, e);
         }
+
+        static void Raise(Control c, string handler, EventArgs e) =>
+            typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { e });
 
         /// <summary>Waits until a visible form of type T has been shown.</summary>
         public static bool Seen<T>(int timeoutMs = 30000) where T : Form
