@@ -1,5 +1,5 @@
 // Stand-in for the host platform (DALMELIO.Framework): where WPF does not run (Mono), a page model's window is shown
-// as this WinForms form: its lists as grids, its texts as labels, and OK / cancel.
+// as this WinForms form: its lists as grids, its texts as labels, and OK / cancel, OK open while its flag holds.
 using System.Collections;
 using System.Drawing;
 using System.Linq;
@@ -39,6 +39,12 @@ namespace DALMELIO.Framework
                     var label = new Label { Name = p.Name, Text = text, AutoSize = true, ForeColor = Color.Red };
                     pageModel.PropertyChanged += (s, e) => { if (e.PropertyName == label.Name) label.Text = (string)p.GetValue(pageModel); };
                     body.Controls.Add(label);
+                }
+                else if (value is bool allowed)
+                {
+                    // The page model's flag that its choice is complete: 确定 is open only while it holds.
+                    ok.Enabled = allowed;
+                    pageModel.PropertyChanged += (s, e) => { if (e.PropertyName == p.Name) ok.Enabled = (bool)p.GetValue(pageModel); };
                 }
             }
             Controls.Add(body);

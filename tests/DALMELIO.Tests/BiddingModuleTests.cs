@@ -83,11 +83,15 @@ namespace DALMELIO.Tests
             var error = Assert.Throws<Exception>(() => NewBid(tender));
             Assert.Equal("新建失败，没有选择标段（包）！", error.Message);
 
-            // The user ticks the second lot's box with the mouse: the red message clears and 确定 imports that lot.
+            // 确定 does nothing while no lot is ticked; the user ticks the second lot's box with the mouse: the red
+            // message clears and 确定 imports that lot.
             IList<G7标段选择项> lots = null;
             string message = null;
+            var unticked = DialogResult.OK;
             Ui.Answer<PageModelForm>(f =>
             {
+                f.AcceptButton.PerformClick();
+                unticked = f.DialogResult;
                 var grid = (DataGridView)f.Controls.Find("标段信息列表", true).Single();
                 lots = (IList<G7标段选择项>)((BindingSource)grid.DataSource).List;
                 var box = grid.GetCellDisplayRectangle(grid.Columns["选择状态"].Index, 1, false);
@@ -96,6 +100,7 @@ namespace DALMELIO.Tests
                 f.AcceptButton.PerformClick();
             });
             var module = NewBid(tender);
+            Assert.Equal(DialogResult.None, unticked);
             Assert.Equal(new[] { 1, 2, 3 }, lots.Select(l => l.RowNum));
             Assert.Equal(new[] { false, true, false }, lots.Select(l => l.选择状态));
             Assert.Equal("", message);
