@@ -32,7 +32,9 @@ namespace DALMELIO.Security.RalviLin
 
             //加密文件
             FileStream fsInput = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream fsOutput = new FileStream(fileOut, FileMode.Create); //打开输出流
+            FileStream fsOutput;
+            try { fsOutput = new FileStream(fileOut, FileMode.Create); } //打开输出流
+            catch { fsInput.Close(); throw; }
 
 
             int bufferLength = ENCRYPT_BUFFER_LENGTH;
@@ -98,15 +100,17 @@ namespace DALMELIO.Security.RalviLin
         /// <param name="key">解密密钥</param>
         public static void AESDecryptFile(string fileIn, string fileOut, string key)
         {
-            //恢复文件输入流
-            FileStream fsInput = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            //恢复输出流
-            FileStream fsOutput = new FileStream(fileOut, FileMode.Create);
-
             //SHA1加密密钥
             var sha1Key = GetSha1Hash(key);
             var AESKey1 = sha1Key.Substring(0, 16);
             var AESKey2 = sha1Key.Substring(sha1Key.Length - 16);
+
+            //恢复文件输入流
+            FileStream fsInput = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
+            //恢复输出流
+            FileStream fsOutput;
+            try { fsOutput = new FileStream(fileOut, FileMode.Create); }
+            catch { fsInput.Close(); throw; }
 
             int bufferLength = DECRYPT_BUFFER_LENGTH;
             long lastLength = 1;

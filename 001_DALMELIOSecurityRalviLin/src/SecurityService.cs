@@ -80,7 +80,7 @@ namespace DALMELIO.Security.RalviLin
 
         public List<CAItem> SignAndEncryptFile(string source, string dest, List<CAItem> items = null)
         {
-            
+            if (items == null) throw new ArgumentNullException(nameof(items));
             if (string.IsNullOrEmpty(randomKey))
             {
                 randomKey = SecurityHelper.GetRandom(128);
@@ -176,6 +176,7 @@ namespace DALMELIO.Security.RalviLin
                         key = System.Text.Encoding.UTF8.GetString(szKeyResult);
                 }
             }
+            if (string.IsNullOrEmpty(key)) throw new Exception("解密数字信封失败!");
             SecurityHelper_AES.AESDecryptFile(source, dest, key);
         }
 

@@ -88,6 +88,7 @@ namespace DALMELIO.Security.ZenvaRo
             catch (Exception ex)
             {
                 Logger.WriteLog("配置文件中找不到键值" + key);
+                throw;
             }
 
         }

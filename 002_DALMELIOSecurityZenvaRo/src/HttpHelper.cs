@@ -286,7 +286,7 @@ namespace DALMELIO.Security.ZenvaRo
                 InitCAPluginMethodCallParamsValue value = new InitCAPluginMethodCallParamsValue();
                 request.MethodCall.PARAMS[0].value = JsonConvert.SerializeObject(value);
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -324,7 +324,7 @@ namespace DALMELIO.Security.ZenvaRo
                 GetCertListMethodCallParamsValue value = new GetCertListMethodCallParamsValue();
                 request.MethodCall.PARAMS[0].value = JsonConvert.SerializeObject(value);
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -368,7 +368,7 @@ namespace DALMELIO.Security.ZenvaRo
                 GetCertListMethodCallParamsValue value = new GetCertListMethodCallParamsValue();
                 request.MethodCall.PARAMS[0].value = JsonConvert.SerializeObject(value);
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -411,7 +411,7 @@ namespace DALMELIO.Security.ZenvaRo
                 GetCertListMethodCallParamsValue value = new GetCertListMethodCallParamsValue();
                 request.MethodCall.PARAMS[0].value = JsonConvert.SerializeObject(value);
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -454,7 +454,7 @@ namespace DALMELIO.Security.ZenvaRo
                 GetCertListMethodCallParamsValue value = new GetCertListMethodCallParamsValue();
                 request.MethodCall.PARAMS[0].value = JsonConvert.SerializeObject(value);
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -513,7 +513,7 @@ namespace DALMELIO.Security.ZenvaRo
 
 
                 string method = JsonConvert.SerializeObject(EncryptDataRequest);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 
@@ -561,7 +561,7 @@ namespace DALMELIO.Security.ZenvaRo
                 request.MethodCall.PARAMS.Add(encKey);
 
                 string method = JsonConvert.SerializeObject(request);
-                method = method.Replace("PARAMS", "params");
+                method = method.Replace("\"PARAMS\":", "\"params\":");
 
                 string jsonParam = "value=" + method ?? "";
 

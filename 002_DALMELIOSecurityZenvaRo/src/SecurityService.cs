@@ -47,13 +47,12 @@ namespace DALMELIO.Security.ZenvaRo
                     {
                         throw new Exception("无法获得caller,请检查是否安装了金格驱动!");
                     }
-                    caller = result.value;
-
-                    bool bView = HttpHelper.InitCAPlugin(caller);
+                    bool bView = HttpHelper.InitCAPlugin(result.value);
                     if (!bView)
                     {
                         throw new Exception("初始化金格插件失败!");
                     }
+                    caller = result.value;
                 }
                 return caller;
             }

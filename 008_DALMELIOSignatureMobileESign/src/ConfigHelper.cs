@@ -172,6 +172,7 @@ namespace DALMELIO.Signature.MobileESign
             catch (Exception)
             {
                 Logger.WriteLog("配置文件中找不到键值" + key ?? "");
+                throw;
             }
         }
 

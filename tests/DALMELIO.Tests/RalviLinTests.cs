@@ -57,7 +57,7 @@ namespace DALMELIO.Tests
         }
 
         [Fact]
-        public void A_wrong_PIN_stops_decryption()
+        public void A_wrong_or_cancelled_PIN_stops_decryption()
         {
             var dir = TestFiles.NewDir();
             string source = TestFiles.WriteBytes(Path.Combine(dir, "bid.zip"), 100);
@@ -67,6 +67,20 @@ namespace DALMELIO.Tests
             Pin.Enter("000000");
             var ex = Assert.Throws<Exception>(() => new RalviLin.SecurityService().DecryptFile(source + ".enc", source + ".back", envelope));
             Assert.Equal("验证失败,请输入正确的PIN码！", ex.Message);
+
+            Ui.Answer<RalviLin.VerifyPIN>(f => f.CancelButton.PerformClick());
+            ex = Assert.Throws<Exception>(() => new RalviLin.SecurityService().DecryptFile(source + ".enc", source + ".back", envelope));
+            Assert.Equal("解密数字信封失败!", ex.Message);
+        }
+
+        [Fact]
+        public void SignAndEncryptFile_without_items_fails_before_writing_the_encrypted_file()
+        {
+            string source = TestFiles.WriteBytes(Path.Combine(TestFiles.NewDir(), "bid.zip"), 100);
+            var pin = Ui.Answer<RalviLin.VerifyPIN>(f => f.CancelButton.PerformClick(), 3000);
+            Assert.Throws<ArgumentNullException>(() => new RalviLin.SecurityService().SignAndEncryptFile(source, source + ".enc"));
+            Assert.False(File.Exists(source + ".enc"));
+            pin.Join();
         }
     }
 }
