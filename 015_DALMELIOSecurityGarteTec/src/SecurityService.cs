@@ -132,8 +132,8 @@ namespace DALMELIO.Security.GarteTec
         }
         /// <summary>
         /// Lets the user choose a CA when none is chosen yet, and scans QR codes for 广联达移动CA.
-        /// Returns true only for the hardware and mobile CAs listed below, or for a completed QR
-        /// scan. On false, the finally block resets the session.
+        /// Returns true only for the hardware and mobile CAs listed below, or for 广联达移动CA with
+        /// registered or newly scanned QR services. On false, the finally block resets the session.
         /// </summary>
         private bool InitCA(OpSort sort)
         {
@@ -159,7 +159,8 @@ namespace DALMELIO.Security.GarteTec
                         || CA类型 == CASort.E签宝CA
                         || CA类型 == CASort.E签宝移动CA
                         || CA类型 == CASort.新疆CA
-                        || CA类型 == CASort.辽宁网联CA;
+                        || CA类型 == CASort.辽宁网联CA
+                        || CA类型 == CASort.广联达移动CA && QRServices.Count > 0;
 
                     // QR scanning runs only while no QR service has been registered. Services
                     // already added through RegistQRService are reused, so the user does not scan
@@ -486,8 +487,12 @@ namespace DALMELIO.Security.GarteTec
                     // with it. This checks the envelope and the signature exactly as a bidder
                     // would later.
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.瑞术移动CA)
@@ -512,8 +517,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.广联达移动CA)
@@ -558,8 +567,12 @@ namespace DALMELIO.Security.GarteTec
                     VerifyInCreateFunc(() =>
                     {
                         var temp = Path.GetTempFileName();
-                        Decrypt(dest, temp, caxml, smd5, one);
-                        VerifySign(temp, caxml);
+                        try
+                        {
+                            Decrypt(dest, temp, caxml, smd5, one);
+                            VerifySign(temp, caxml);
+                        }
+                        finally { System.IO.File.Delete(temp); }
                     });
                 }
             }
@@ -586,8 +599,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.E签宝移动CA)
@@ -612,8 +629,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.新疆CA)
@@ -639,8 +660,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.辽宁网联CA)
@@ -672,6 +697,7 @@ namespace DALMELIO.Security.GarteTec
                     string decTemp = p.Parent.FullName + "\\tmp\\";
                     Directory.CreateDirectory(decTemp);
                     string decrypttemp = decTemp + new FileInfo(temp).Name;
+                    System.IO.File.Delete(temp);
                     
                     Decrypt(dest, decrypttemp, caxml, smd5);
                     VerifySign(decrypttemp, caxml);
@@ -708,8 +734,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
             else if (CA类型 == CASort.投标人解密)
@@ -739,8 +769,12 @@ namespace DALMELIO.Security.GarteTec
                 VerifyInCreateFunc(() =>
                 {
                     var temp = Path.GetTempFileName();
-                    Decrypt(dest, temp, caxml, smd5);
-                    VerifySign(temp, caxml);
+                    try
+                    {
+                        Decrypt(dest, temp, caxml, smd5);
+                        VerifySign(temp, caxml);
+                    }
+                    finally { System.IO.File.Delete(temp); }
                 });
             }
         }
@@ -889,9 +923,8 @@ namespace DALMELIO.Security.GarteTec
         /// </summary>
         public string GetIssuer()
         {
-            // Any type other than the two 瑞术 types reads the first QR service, which requires at
-            // least one registered.
-            return CA类型 == CASort.瑞术CA ? CaService.GetIssuer() : CA类型 == CASort.瑞术移动CA ? 瑞术移动CA_Service.GetIssuer() : QRServices[0].GetIssuer();
+            // The first service of the current type answers; 广联达移动CA needs at least one registered.
+            return GetService().First().GetIssuer();
         }
         /// <summary>
         /// 获取客户端通讯模块CA序列号

@@ -149,7 +149,7 @@ namespace DALMELIO.Security.GarteTec
                         {
                             #region 截取扫描图片
                             // This thread runs only in mode 2 (see the check above).
-                            if (qrModel.QrCode == null || qrModel.QrCode.ExpireTime < DateTime.Now)
+                            if (qrModel.Service._QRCODE == null || qrModel.QrCode == null || qrModel.QrCode.ExpireTime < DateTime.Now)
                             {
                                 //申请二维码
                                 qrModel.QrCode = qrModel.Service.ApplyQrCode(StatusHelper.QRCodeType.加密);

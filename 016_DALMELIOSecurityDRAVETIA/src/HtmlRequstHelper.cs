@@ -172,7 +172,7 @@ namespace DALMELIO.Security.DRAVETIA
                 }
 
                 var timeSpan = DateTime.Now.Subtract(now);
-                if (timeSpan.Seconds > 30)
+                if (timeSpan.TotalSeconds > 30)
                     throw new Exception("操作超时，请重试！");//超过30s，认为用户没操作
 
                 //返回的结果正常，则继续
@@ -224,7 +224,7 @@ namespace DALMELIO.Security.DRAVETIA
                 }
 
                 var timeSpan = DateTime.Now.Subtract(requestTime);
-                if (timeSpan.Seconds > 30)
+                if (timeSpan.TotalSeconds > 30)
                     throw new Exception("操作超时，请重试！");//超过30s，认为用户没操作
                 //返回的结果正常，则继续
 

@@ -17,7 +17,9 @@ namespace DALMELIO.Security.DRAVETIA
             string realIV = HashKey.Substring(HashKey.Length - 16);
 
             FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream fsOut = new FileStream(fileOut, FileMode.Create);
+            FileStream fsOut;
+            try { fsOut = new FileStream(fileOut, FileMode.Create); }
+            catch { fsIn.Close(); throw; }
 
             int frameLength = ENCRYPT_BUFFER_LENGTH;
             long currentFrame = 1;
@@ -77,11 +79,13 @@ namespace DALMELIO.Security.DRAVETIA
 
         public static void AESDecryptFile(string fileIn, string fileOut, string key)
         {
-            FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream fsOut = new FileStream(fileOut, FileMode.Create);
             string HashKey = GetSha1Hash(key);
             string realKey = HashKey.Substring(0, 16);
             string realIV = HashKey.Substring(HashKey.Length - 16);
+            FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
+            FileStream fsOut;
+            try { fsOut = new FileStream(fileOut, FileMode.Create); }
+            catch { fsIn.Close(); throw; }
 
             int frameLength = DECRYPT_BUFFER_LENGTH;
             long currentFrame = 1;

@@ -25,7 +25,9 @@ namespace DALMELIO.Security.MobileESign
 
 
             FileStream inFs = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream outFs = new FileStream(fileOut, FileMode.Create);
+            FileStream outFs;
+            try { outFs = new FileStream(fileOut, FileMode.Create); }
+            catch { inFs.Close(); throw; }
 
             int bufferLen = ENCRYPT_BUFFER_LENGTH;
             Int64 seg_Num = 1;
@@ -91,17 +93,19 @@ namespace DALMELIO.Security.MobileESign
 
         public static void AESDecryptFile(string fileIn, string fileOut, string key)
         {
-            FileStream inFs = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream outFs = new FileStream(fileOut, FileMode.Create);
-
-
-
-
             string secretKey = GetSha1Hash(key);
             // 从SHA-1散列值的前16位作为AES算法必须的128位密钥
             string aesKey = secretKey.Substring(0, 16);
             //SHA-1 随机密钥后16位 作为 AES  128位 IV 向量
             string aesIV = secretKey.Substring(secretKey.Length - 16);
+
+            FileStream inFs = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
+            FileStream outFs;
+            try { outFs = new FileStream(fileOut, FileMode.Create); }
+            catch { inFs.Close(); throw; }
+
+
+
 
             int bufferLen = DECRYPT_BUFFER_LENGTH;
             Int64 seg_Num = 1;

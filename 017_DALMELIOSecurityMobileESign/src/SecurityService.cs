@@ -213,6 +213,7 @@ namespace DALMELIO.Security.MobileESign
         /// <returns>返回签名信息,供客户端保存</returns>
         public List<CAItem> SignAndEncryptFile(string source, string dest, List<CAItem> items = null)
         {
+            if (items == null) throw new ArgumentNullException(nameof(items));
             CreateEncryptTaskRequest req = new CreateEncryptTaskRequest();
             req.subjectName = "张三";
             req.subjectLicenseNumber = "";

@@ -31,7 +31,9 @@ namespace DALMELIO.Security.OneKeyDecrypt
             string SEVector = key1.Substring(key1.Length - 16);
 
             FileStream sourceFile = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream outFile = new FileStream(fileOut, FileMode.Create);
+            FileStream outFile;
+            try { outFile = new FileStream(fileOut, FileMode.Create); }
+            catch { sourceFile.Close(); throw; }
             //存储字节数量变量并设置为Chunk大小
             int bytesOfSize = ENCRYPT_BUFFER_LENGTH;
             //当前读取的块序号
@@ -107,15 +109,17 @@ namespace DALMELIO.Security.OneKeyDecrypt
         /// <param name="key">密钥</param>
         public static void AESDecryptFile(string fileIn, string fileOut, string key)
         {
-            FileStream sourceFile = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
-            FileStream outFile = new FileStream(fileOut, FileMode.Create);
-
             //密钥
             string key1 = GetSha1Hash(key);
             //设置AES加密密钥
             string Vector = key1.Substring(0, 16);
             //设置AES初始化向量
             string SEVector = key1.Substring(key1.Length - 16);
+            FileStream sourceFile = new FileStream(fileIn, FileMode.Open, FileAccess.Read, FileShare.None);
+            FileStream outFile;
+            try { outFile = new FileStream(fileOut, FileMode.Create); }
+            catch { sourceFile.Close(); throw; }
+
             //存储字节数量变量并设置为Chunk大小
             int bytesOfSize = DECRYPT_BUFFER_LENGTH;
             //当前读取的块序号

@@ -28,13 +28,11 @@ namespace DALMELIO.Security.Telphone
             string strTransid = string.Empty;
 
             DateTime curDateTime = DateTime.Now;
-            // "hh" is the 12-hour clock, so 09:00 and 21:00 give the same digits, and nothing
-            // marks AM or PM.
-            string strCurDateTime = curDateTime.ToString("yyyyMMddhhmmss");
+            string strCurDateTime = curDateTime.ToString("yyyyMMddHHmmss");
             int intMillisecond = curDateTime.Millisecond;
 
             // Milliseconds are not zero-padded, so the length varies: 14:05:09.007 gives "1004" +
-            // "20240101020509" + "7".
+            // "20240101140509" + "7".
             strTransid = string.Format("1004{0}{1}", strCurDateTime, intMillisecond);
             return strTransid;
         }
@@ -48,15 +46,16 @@ namespace DALMELIO.Security.Telphone
         {
             try
             {
-                // FileMode.Create overwrites an existing file. The stream is not closed if a write
-                // throws.
-                FileStream Myfs = new FileStream(strSaveFilePath, FileMode.Create);
-                byte[] strbyte = System.Text.Encoding.UTF8.GetBytes(content);
-                Myfs.Write(strbyte, 0, strbyte.Length);
-                Myfs.Flush();
-                Myfs.Close();
-                Myfs.Dispose();
-                return true;
+                // FileMode.Create overwrites an existing file.
+                using (FileStream Myfs = new FileStream(strSaveFilePath, FileMode.Create))
+                {
+                    byte[] strbyte = System.Text.Encoding.UTF8.GetBytes(content);
+                    Myfs.Write(strbyte, 0, strbyte.Length);
+                    Myfs.Flush();
+                    Myfs.Close();
+                    Myfs.Dispose();
+                    return true;
+                }
             }
             catch (Exception ex)
             {
@@ -76,14 +75,16 @@ namespace DALMELIO.Security.Telphone
             try
             {
                 string resultTxt = string.Empty;
-                FileStream MyFs = new FileStream(filePath, FileMode.Open);
-                byte[] bFile = new byte[MyFs.Length];
-                // A single Read is assumed to fill the whole buffer. The return count is ignored.
-                MyFs.Read(bFile, 0, bFile.Length);
-                resultTxt = System.Text.Encoding.UTF8.GetString(bFile);
-                MyFs.Close();
-                MyFs.Dispose();
-                return resultTxt;
+                using (FileStream MyFs = new FileStream(filePath, FileMode.Open))
+                {
+                    byte[] bFile = new byte[MyFs.Length];
+                    // A single Read is assumed to fill the whole buffer. The return count is ignored.
+                    MyFs.Read(bFile, 0, bFile.Length);
+                    resultTxt = System.Text.Encoding.UTF8.GetString(bFile);
+                    MyFs.Close();
+                    MyFs.Dispose();
+                    return resultTxt;
+                }
             }
             catch (Exception ex)
             {

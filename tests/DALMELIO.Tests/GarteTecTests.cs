@@ -60,7 +60,9 @@ namespace DALMELIO.Tests
                 service.VerifySign(zip);
                 Assert.Equal(company, service.GetCAName());
 
+                var temps = Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp");
                 service.SignAndEncrypt(zip, enc);
+                Assert.Empty(Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp").Except(temps));
                 var sealedInfo = new ExCAInfoXmlModel(Path.Combine(work, "标书", "bidCaInfo.xml"));
                 Assert.Equal(vendor, sealedInfo.加密信封[0].信封项[0].加密证书厂家);
                 service.Close(true);
@@ -75,6 +77,18 @@ namespace DALMELIO.Tests
                 var ex = Assert.Throws<Exception>(() => new GarteTec.SecurityService().VerifySign(zip));
                 Assert.Equal("签名验证不通过", ex.Message);
             }
+        }
+
+        [Fact]
+        public void Choosing_the_QR_CA_signs_with_the_phones_already_scanned()
+        {
+            var (work, zip) = Bid();
+            var service = new GarteTec.SecurityService();
+            GarteTec.SecurityService.RegistQRService(DravetiaTests.Scanned());
+            Choose("pBtn_BraletorSW");
+            service.Sign(zip);
+            Assert.Equal("广联达移动CA", new ExCAInfoXmlModel(Path.Combine(work, "投标书", "bidCaInfo.xml")).数字签名[0].签名证书厂家);
+            service.Close(true);
         }
 
         [Theory]

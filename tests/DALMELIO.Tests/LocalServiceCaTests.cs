@@ -95,6 +95,9 @@ namespace DALMELIO.Tests
             Assert.All(result, r => Assert.Equal(SecurityHelper.MD5StringHash(r.数字信封), r.ZMD5));
             new MobileESign.SecurityService().DecryptFile(f.enc, f.back, result[0].数字信封);
             Assert.Equal(File.ReadAllBytes(f.source), File.ReadAllBytes(f.back));
+
+            Assert.Throws<ArgumentNullException>(() => service.SignAndEncryptFile(f.source, f.enc + "2"));
+            Assert.False(File.Exists(f.enc + "2"));
         }
 
         [Fact]
