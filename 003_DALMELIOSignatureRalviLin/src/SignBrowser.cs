@@ -123,15 +123,18 @@ namespace DALMELIO.Signature.RalviLin
             try
             {
                 // Any file other than the current one is opened, counted and then closed again,
-                // which also saves it and clears _CurrentFile.
+                // which also saves it. The current document is saved first and opened again after.
                 if (!file.Equals(_CurrentFile))
                 {
+                    string current = _CurrentFile;
+                    CloseFile();
                     OpenFile(file, _sign, false);
                     object obj = InvokeMethod("getSealNumsOfDocument");
                     // Throws if the control returns something that is not an integer; the catch
                     // then reports 0.
                     _sealCount = int.Parse(obj.ToString());
                     CloseFile();
+                    if (File.Exists(current)) OpenFile(current, _sign, false);
                 }
                 else
                 {

@@ -174,13 +174,13 @@ namespace DALMELIO.Signature.MidaDor
         {
             try
             {
-                // _CurrentFile is set before the open is tried, so after a failed open Save still
-                // targets this path.
-                _CurrentFile = filePath;
                 // Tools are enabled before the document opens. If Open throws, the tools stay in
                 // the new state and the method returns false.
                 EnableUserTools(sign);
-                iStylePDF.ISPDocument doc = this.axSPApplication1.Documents.Open(_CurrentFile);
+                iStylePDF.ISPDocument doc = this.axSPApplication1.Documents.Open(filePath);
+                // _CurrentFile follows only a document that opened, so Save never writes the
+                // document still open over a file that failed to open.
+                _CurrentFile = filePath;
                 // ShowMarks is set after Open because it applies to the document that was just
                 // loaded.
                 m_Sig.ShowMarks = bookmark;

@@ -132,14 +132,9 @@ namespace iWebAssistLib
         [return: MarshalAs(UnmanagedType.BStr)]
         string KGGetLicensed([MarshalAs(UnmanagedType.BStr)] string strDate);
 
-        /// <summary>
-        /// KeySN is the only parameter in this interface marshalled as a wide-character C string
-        /// rather than a BSTR, so the helper receives a plain pointer with no length prefix;
-        /// changing it to BStr would alter what the native side reads.
-        /// </summary>
         [DispId( 27)]
         [return: MarshalAs(UnmanagedType.BStr)]
-        string KGDelSeal([MarshalAs(UnmanagedType.LPWStr)] string KeySN, [MarshalAs(UnmanagedType.BStr)] string SignSN, [MarshalAs(UnmanagedType.BStr)] string UserPin, [MarshalAs(UnmanagedType.BStr)] string OtherFlag, [MarshalAs(UnmanagedType.BStr)] string NeedPin);
+        string KGDelSeal([MarshalAs(UnmanagedType.BStr)] string KeySN, [MarshalAs(UnmanagedType.BStr)] string SignSN, [MarshalAs(UnmanagedType.BStr)] string UserPin, [MarshalAs(UnmanagedType.BStr)] string OtherFlag, [MarshalAs(UnmanagedType.BStr)] string NeedPin);
 
         [DispId( 28)]
         [return: MarshalAs(UnmanagedType.BStr)]

@@ -40,10 +40,12 @@ namespace DALMELIO.Signature.MobileESign
                         fs = new FileStream(full, FileMode.Create, FileAccess.Write);
                     }
 
-                    StreamWriter m_streamWriter = new StreamWriter(fs);
-                    m_streamWriter.WriteLine(DateTime.Now.ToString() + ":" + strLog);
-                    m_streamWriter.Close();
-                    fs.Close();
+                    using (StreamWriter m_streamWriter = new StreamWriter(fs))
+                    {
+                        m_streamWriter.WriteLine(DateTime.Now.ToString() + ":" + strLog);
+                        m_streamWriter.Close();
+                        fs.Close();
+                    }
                 }
 
             }

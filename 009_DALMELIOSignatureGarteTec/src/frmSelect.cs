@@ -142,15 +142,19 @@ namespace DALMELIO.Signature.GarteTec
             }
         }
 
-        /// <summary>
-        /// Unlike the other handlers, this one has no try/catch, so an exception from
-        /// ChangeSignature propagates to the caller.
-        /// </summary>
         private void pBtn_MobileESign_Click(object sender, EventArgs e)
         {
-            SignatureService.ChangeSignature("E签宝移动CA");
-            this.DialogResult = DialogResult.OK;
-            this.Close();
+            try
+            {
+                SignatureService.ChangeSignature("E签宝移动CA");
+                this.DialogResult = DialogResult.OK;
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LogError(ex);
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>

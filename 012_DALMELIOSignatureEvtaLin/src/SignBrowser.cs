@@ -153,6 +153,7 @@ namespace DALMELIO.Signature.EvtaLin
             }
 
             this.axPDF2018.Documents.Open(filePath, Type.Missing, Type.Missing, Type.Missing);
+            m_Sig.ShowMarks = bookmark;
         }
 
         public void CloseFile()

@@ -110,6 +110,7 @@ namespace DALMELIO.Tests
                 Assert.Equal(0, service.GetSealCount(plain));
                 service.Open(pdf, true, true);
                 Tool(host, "盖章");
+                Assert.Equal(0, service.GetSealCount(plain));
                 service.Save();
                 Assert.Equal(1, service.GetSealCount(pdf));
                 service.Close();
@@ -119,7 +120,7 @@ namespace DALMELIO.Tests
         }
 
         [Fact]
-        public void A_file_that_is_not_a_PDF_is_refused_as_each_plugin_handles_it()
+        public void A_file_that_is_not_a_PDF_is_refused_and_the_open_document_keeps_its_own_file()
         {
             var dir = TestFiles.NewDir();
             string bad = Path.Combine(dir, "bad.pdf");
@@ -127,6 +128,18 @@ namespace DALMELIO.Tests
             var usbKey = new DALMELIO.Signature.MidaDor.SignatureService(true);
             usbKey.Open(bad, true, true);
             Assert.Equal(0, usbKey.GetSealCount(bad));
+            Environment.SetEnvironmentVariable("IWEBPDF_HARDKEY", "1");
+            string pdf = TestPdf.Write(Path.Combine(dir, "bid.pdf"), "第一页");
+            using (var host = Host(Adapt(usbKey)))
+            {
+                usbKey.Open(pdf, true, true);
+                usbKey.Open(bad, true, true);
+                Tool(host, "介质盖章");
+                Assert.Equal("not a pdf", File.ReadAllText(bad));
+                usbKey.Close();
+                Assert.Equal(1, usbKey.GetSealCount(pdf));
+                usbKey.QuitService();
+            }
             var phone = new DALMELIO.Signature.EvtaLin.SignatureService();
             Assert.ThrowsAny<Exception>(() => phone.Open(bad, true, true));
         }
