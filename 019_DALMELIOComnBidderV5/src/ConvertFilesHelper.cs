@@ -41,8 +41,7 @@ namespace DALMELIO.ComnBidderV5
 				var nodes1 = DataModel<DModel>.Current.一信封投标文件.Where(p => p.IsVisible);
 				var nodes2 = DataModel<DModel>.Current.二信封投标文件.Where(p => p.IsVisible);
 				// Each visible node is merged on its own task, and WaitAll blocks until every one
-				// has finished. A merge failure comes back wrapped in an AggregateException, not
-				// as G7MergePdfException.
+				// has finished. A merge failure comes back wrapped in an AggregateException.
 				Task.WaitAll(nodes1.Union(nodes2).Select(node => new Task(() => DoMergeOneFile(node))
 																.StartNow()).ToArray());
 				// Group prefixes are used only when both envelopes have visible nodes. With just
@@ -55,6 +54,10 @@ namespace DALMELIO.ComnBidderV5
 				if (nodes2.Count() > 0) menus.AddRange(ReadToNavMenu(twoenv ? "二信封" : "", nodes2.Where(p => File.Exists(p.OutputFilePath()))));//已存在的文档对象
 			}
 			catch (G7MergePdfException ex)
+			{
+				throw ex.AddMergePath("编制投标文件");
+			}
+			catch (AggregateException ae) when (ae.InnerException is G7MergePdfException ex)
 			{
 				throw ex.AddMergePath("编制投标文件");
 			}
@@ -71,6 +74,10 @@ namespace DALMELIO.ComnBidderV5
 				}
 			}
 			catch (G7MergePdfException ex)
+			{
+				throw ex.AddMergePath("编制投标清单");
+			}
+			catch (AggregateException ae) when (ae.InnerException is G7MergePdfException ex)
 			{
 				throw ex.AddMergePath("编制投标清单");
 			}

@@ -253,10 +253,8 @@ namespace DALMELIO.ComnBidderV5
             if (source == null)
                 return;
             var pos = source.IndexOf(node);
-            // For a source list that does not contain node, pos is -1. An empty list has Count - 1
-            // equal to -1 too, so a leaf's empty 下级节点 throws here while the search is still
-            // running.
-            if (pos == source.Count - 1) throw new Exception("已经是最后一个节点");
+            // For a source list that does not contain node, pos is -1, and the search goes on below.
+            if (pos >= 0 && pos == source.Count - 1) throw new Exception("已经是最后一个节点");
             if (pos >= 0)
             {
                 source.Remove(node);

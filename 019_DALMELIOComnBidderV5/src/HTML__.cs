@@ -142,6 +142,7 @@ namespace DALMELIO.ComnBidderV5
 			string model_type = PageModelClass;
 			if (string.IsNullOrEmpty(model_type))
 			{
+				if (string.IsNullOrEmpty(范本文件)) return null;
 				String model_value = Path.GetFileNameWithoutExtension(范本文件);
 				model_type = model_value.EndsWith("Page") ? string.Format("{0}Model", model_value) : string.Format("{0}PageModel", model_value);
 			}

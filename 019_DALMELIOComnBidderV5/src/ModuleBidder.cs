@@ -24,10 +24,10 @@ namespace DALMELIO.ComnBidderV5
         public override bool AcceptAndVerifyZBFile(string zbfile) => false;
         public override bool AcceptAndVerifyZBFileForComn(string file)
         {
+            var dir = Path.Combine(Path.GetTempPath(), GuidHelper.GetGuid());
             try
             {
                 if (!File.Exists(file)) throw new FileNotFoundException($"文件[{Path.GetFileName(file)}]不存在");
-                var dir = Path.Combine(Path.GetTempPath(), GuidHelper.GetGuid());
                 ZipHelper.UnZipFile(file, dir);
 
                 #region 校验Structure.xml
@@ -118,6 +118,10 @@ namespace DALMELIO.ComnBidderV5
             {
                 ServiceManager.LogError("匹配招标文件", xe);
                 return false;
+            }
+            finally
+            {
+                GFileHelper.DirectoryDelete(dir, 5);
             }
         }
         public override void CreateModel()

@@ -26,12 +26,12 @@ namespace DALMELIO.ComnBidderV5
         }
         public override bool AcceptFileForComn(string file)
         {
+            string tmppath = Path.Combine(Path.GetTempPath(), GuidHelper.GetGuid());
             try
             {
                 if (!File.Exists(file))
                     throw new FileNotFoundException(string.Format("文件[{0}]不存在", Path.GetFileName(file)));
                 //解压压缩包查看structure.xml文件
-                string tmppath = Path.Combine(Path.GetTempPath(), GuidHelper.GetGuid());
                 ZipHelper.UnZipFile(file, tmppath);
                 string structure = Path.Combine(tmppath, "structure.xml");
                 if (string.IsNullOrEmpty(structure) || !File.Exists(structure))
@@ -116,6 +116,10 @@ namespace DALMELIO.ComnBidderV5
             {
                 ServiceManager.LogError("匹配文件", e);
                 return false;
+            }
+            finally
+            {
+                GFileHelper.DirectoryDelete(tmppath, 5);
             }
         }
         public override void CreateModel()
@@ -396,7 +400,11 @@ namespace DALMELIO.ComnBidderV5
                         query.ExecuteNonQuery();
                     }
                 }
-                catch { }
+                catch (Exception)
+                {
+                    Console.WriteLine(sql);
+                    throw;
+                }
                 finally
                 {
                     cnn.Close();
@@ -431,6 +439,7 @@ namespace DALMELIO.ComnBidderV5
                 catch (Exception)
                 {
                     Console.WriteLine(sql);
+                    throw;
                 }
                 return table;
             }

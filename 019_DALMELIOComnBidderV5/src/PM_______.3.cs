@@ -162,12 +162,11 @@ namespace DALMELIO.ComnBidderV5
 		{
 			try
 			{
-				// The tree is filled before the first content node is picked. The handler is
-				// attached afterwards, so this first selection does not open a document through
-				// it.
+				// The tree is filled and the handler attached before the first content node is
+				// picked, so that first selection opens its document too.
 				DocTree.AddRange(tree);
-				SelectedNode = FindFirstContentNode(DocTree);
 				PropertyChanged += TemplatePageModel_PropertyChanged;
+				SelectedNode = FindFirstContentNode(DocTree);
 				// The commands are built without a can-execute check. Each handler tests the
 				// selected node's own permission flag instead.
 				InsertNodeCommand = new RelayCommand(InsertNodeHandler);
@@ -311,7 +310,7 @@ namespace DALMELIO.ComnBidderV5
 			try
 			{
 				if (SelectedNode == null) throw new Exception("未选中任何节点！");
-				if (!SelectedNode.Insert) throw new Exception("此节点不允许新增子节点");
+				if (!SelectedNode.InsertChild) throw new Exception("此节点不允许新增子节点");
 
 				var frm = new frmReName("");
 				if (!GMessageHelper.ShowDialogWithBg(frm)) return;

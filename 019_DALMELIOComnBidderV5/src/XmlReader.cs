@@ -126,8 +126,7 @@ namespace DALMELIO.ComnBidderV5
                 {
                     case "1": DataModel<DModel>.Current.招标信息.招标清单文件.Add(new 文件项() { 标题 = Path.GetFileNameWithoutExtension(node.ReadNodeAttribute("文件名称")), 路径 = Path.Combine(UnZipZBFolder, AsPackagePath(G7EnumDic.AsFilePath(node.ReadNodeAttribute("文件路径")))) }); break;
                     case "2": DataModel<DModel>.Current.招标信息.招标清单附件.Add(new 文件项() { 标题 = Path.GetFileNameWithoutExtension(node.ReadNodeAttribute("文件名称")), 路径 = Path.Combine(UnZipZBFolder, AsPackagePath(G7EnumDic.AsFilePath(node.ReadNodeAttribute("文件路径")))) }); break;
-                    // Types "2" and "3" both go to 招标清单附件, so 控制价清单文件 and 控制价清单附件 stay empty here.
-                    case "3": DataModel<DModel>.Current.招标信息.招标清单附件.Add(new 文件项() { 标题 = Path.GetFileNameWithoutExtension(node.ReadNodeAttribute("文件名称")), 路径 = Path.Combine(UnZipZBFolder, AsPackagePath(G7EnumDic.AsFilePath(node.ReadNodeAttribute("文件路径")))) }); break;
+                    case "3": DataModel<DModel>.Current.招标信息.控制价清单文件.Add(new 文件项() { 标题 = Path.GetFileNameWithoutExtension(node.ReadNodeAttribute("文件名称")), 路径 = Path.Combine(UnZipZBFolder, AsPackagePath(G7EnumDic.AsFilePath(node.ReadNodeAttribute("文件路径")))) }); break;
                     default: throw new G7Exception(string.Format("文件不符合规范，无法识别的清单节点类型[{0}]", node.ReadNodeAttribute("文件类型")));
                 }
             }

@@ -257,13 +257,16 @@ namespace DALMELIO.ComnBidderV5
                             pbar.WorkName = "转换文件";
                             // The PDF built from the Word file is checked for image size after
                             // conversion, because images inside the document are only visible
-                            // then.
-                            WordHelper.WordSaveToPDF(source, dest, true);
+                            // then. It is built in the temp folder, so a rejected conversion
+                            // leaves the PDF imported before.
+                            var converted = Path.Combine(Path.GetTempPath(), Path.GetFileName(dest));
+                            WordHelper.WordSaveToPDF(source, converted, true);
 
                             pbar.WorkName = "检查文件";
-                            GFileHelper.CheckImageSizeInPdf(dest);
+                            GFileHelper.CheckImageSizeInPdf(converted);
 
                             pbar.WorkName = "导入文件";
+                            GFileHelper.FileCopy(converted, dest, tryCount: 5);
                             GFileHelper.FileCopy(source, Path.ChangeExtension(dest, Path.GetExtension(source)), tryCount: 5);
                         }
                         //PDF文件

@@ -14,6 +14,7 @@ namespace DALMELIO.ComnBidderV5
 		private bool Sign = false;
 		private bool Bookmark = true;
 		private DateTime LastWriteTime = DateTime.Now;
+		private volatile int Polls;
 		public string File
 		{
 			get { return _file; }
@@ -92,23 +93,24 @@ namespace DALMELIO.ComnBidderV5
 				ServiceManager.GuxLogFrameworkAction(FnSort.展开文件, 
 					new System.Collections.Generic.Dictionary<string, string> { { "文件名称", System.IO.Path.GetFileName(File)} });
 				Browser.OpenDocument(File, Sign, Bookmark);
-				// This polling loop never exits and is started again on every OpenFile. It runs
-				// every 500 ms, including after an error.
+				// The polling loop runs every 500 ms, including after an error, until the file is
+				// closed or opened again.
+				var poll = ++Polls;
 				GTasker.Run(() =>
 				{
-					while (true)
+					while (poll == Polls)
 					{
 						try
 						{
 							if (AutoEnabled && Browser.IsBinded)
 							{
-								// The file is matched against 签章文件 by output path. If there is no
-								// match, foo is null and each pass logs an error.
+								// The file is matched against 签章文件 by output path; a file with no
+								// match has no mark to keep.
 								var foo = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
 								// When sealing is required and the file has no seal, the sealed
 								// mark is cleared. In every other case it is copied from the sign
 								// mark.
-								foo.SignedMark = (GSignature.GetSealCount(File) <= 0 && Sign) ? "" : foo.SignMark;
+								if (foo != null) foo.SignedMark = (GSignature.GetSealCount(File) <= 0 && Sign) ? "" : foo.SignMark;
 								ServiceManager.UpdateWorkBench();
 							}
 						}
@@ -129,6 +131,7 @@ namespace DALMELIO.ComnBidderV5
 		{
 			if (!string.IsNullOrEmpty(File))
 			{
+				Polls++;
 				Browser.CloseDocument();
 				ServiceManager.GuxLogFrameworkAction(FnSort.关闭文件, 
 					new System.Collections.Generic.Dictionary<string, string> { { "文件名称", System.IO.Path.GetFileName(File) } });
@@ -142,7 +145,7 @@ namespace DALMELIO.ComnBidderV5
 			if (AutoEnabled && Sign)
 			{
 				var foo = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
-				ErrorCount = (foo.SignedMark == foo.SignMark) ? 0 : 1;
+				if (foo != null) ErrorCount = (foo.SignedMark == foo.SignMark) ? 0 : 1;
 			}
 
 			return ErrorCount;

@@ -83,6 +83,8 @@ namespace DALMELIO.Tests
             Assert.Equal(1, unsealedPage.SumErrorCount());
             unsealedPage.CloseFile();
             Assert.Equal(0, GSignature.GetSealCount(unsealedPage.File));
+            // A file without a seal-file entry has no mark to count.
+            Assert.Equal(0, new SignaturePageModel(Path.Combine(TestFiles.NewDir(), "other.pdf"), true, true, true).SumErrorCount());
             // The sealing windows go, with the plug-in: Mono leaves a window disabled by a later modal dialog.
             GSignature.Service.QuitService();
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => menus.Any(m => f.Text == Path.GetFileName(((SignaturePageModel)m.PageModel).File))).ToList()) form.Dispose();
@@ -107,7 +109,9 @@ namespace DALMELIO.Tests
                 Assert.True(File.Exists(bid + ".FJTZ"));
 
                 var viewer = GModulesManager.CreateModule<GEBViewerBase>();
+                var temps = Directory.GetDirectories(Path.GetTempPath());
                 Assert.True(viewer.AcceptFileForComn(tender));
+                Assert.Empty(Directory.GetDirectories(Path.GetTempPath()).Except(temps));
                 var opened = (NavTreeMainPageModel)viewer.AcceptAndOpen(tender);
                 Assert.Equal(new[] { "福州市办公设备采购招标文件", "招标清单" }, opened.Menus.Select(m => m.Header));
 

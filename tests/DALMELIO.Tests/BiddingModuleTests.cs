@@ -28,7 +28,9 @@ namespace DALMELIO.Tests
         {
             var module = GModulesManager.CreateModule<GTBSolutionBase>();
             Assert.IsType<DALMELIO.在线编标版政采.投标.GvModuleBidder>(module);
+            var temps = Directory.GetDirectories(Path.GetTempPath());
             Assert.True(module.AcceptAndVerifyZBFileForComn(TenderFiles.Write()));
+            Assert.Empty(Directory.GetDirectories(Path.GetTempPath()).Except(temps));
             Assert.True(module.AcceptAndVerifyZBFileForComn(TenderFiles.Write("gv.1.0")));
             Assert.False(module.AcceptAndVerifyZBFileForComn(TenderFiles.Write(template: "SG2023")));
             Assert.False(module.AcceptAndVerifyZBFileForComn(TenderFiles.Write(breakXsd: true)));
@@ -44,6 +46,8 @@ namespace DALMELIO.Tests
             AssertImported(first, "第1包");
             Assert.True(first.招标信息.是否有清单);
             Assert.Equal("招标清单", first.招标信息.招标清单文件.Single().标题);
+            Assert.Equal("控制价清单", first.招标信息.控制价清单文件.Single().标题);
+            Assert.Empty(first.招标信息.招标清单附件);
             Assert.Equal("已标价工程量清单", first.投标清单.Single().节点名称);
 
             module.SyncZBData(tender);
@@ -106,6 +110,19 @@ namespace DALMELIO.Tests
             Assert.Equal("", message);
             AssertImported(DModel.Current, "第2包");
             Assert.False(DModel.Current.招标信息.是否有清单);
+        }
+
+        [Fact]
+        public void A_chapter_moves_down_within_its_own_list_past_leaves_and_one_without_template_counts_no_page()
+        {
+            var first = new PDF节点 { 节点名称 = "1" };
+            var second = new PDF节点 { 节点名称 = "2" };
+            var group = new 文件组 { 节点名称 = "技术文件", 下级节点 = new System.Collections.ObjectModel.ObservableCollection<G7节点> { first, second } };
+            var tree = new System.Collections.ObjectModel.ObservableCollection<G7节点> { new PDF节点 { 节点名称 = "投标函" }, group };
+            tree.MoveDown(first);
+            Assert.Equal(new[] { second, first }, group.下级节点);
+            Assert.Throws<Exception>(() => tree.MoveDown(first));
+            Assert.Equal(0, new HTML节点 { 节点名称 = "说明" }.SumErrorCount());
         }
 
         [Fact]

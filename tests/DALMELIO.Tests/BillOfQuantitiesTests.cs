@@ -79,6 +79,55 @@ namespace DALMELIO.Tests
             Enumerable.Range(0, content.Length - what.Length + 1).Count(i => what.Select((b, j) => content[i + j] == b).All(x => x));
 
         [Fact]
+        public void The_report_sources_fill_tokens_keep_set_items_and_give_no_item_for_a_section_without_one()
+        {
+            var dir = BillDir();
+            var xml = WriteBill(Path.Combine(dir, "工程量清单.xml"), new[] { Sections[0], new[] { "空分部" } }, true);
+            var db = Path.ChangeExtension(xml, ".sqlite");
+            Assert.True(SQLiteHelper.ConverXml2DB(xml, db));
+            var helper = new DBConnHelper(db, new System.Collections.Generic.List<IParameter>(), "SQLITE");
+            var sections = helper.CreateListDataSource("分部", helper.CreateListDataSource("工程量清单", null)[0]);
+            Assert.NotNull(helper.CreateDataSource("清单", sections[0]));
+            Assert.Null(helper.CreateDataSource("清单", sections[1]));
+            var item = sections[0];
+            sections[1] = item;
+            Assert.Same(item, sections[1]);
+
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(xml);
+            var nodes = new XmlListDataSource(doc.SelectNodes("//分部"), null, null);
+            var node = nodes[0];
+            nodes[1] = node;
+            Assert.Same(node, nodes[1]);
+            Assert.Equal("第3项", new XmlDataSource(doc.DocumentElement, null, null) { Index = 2 }.GetValue("第@Index项"));
+        }
+
+        [Fact]
+        public void The_report_tools_compute_render_any_table_and_report_what_fails()
+        {
+            Assert.True(CalculatorHelper.TryEvaluate("2*3+1", out double number));
+            Assert.Equal(7, number);
+            Assert.False(CalculatorHelper.TryEvaluate("2*", out string text));
+
+            var dir = TestFiles.NewDir();
+            var table = new System.Data.DataTable("清单");
+            table.Columns.Add("序号");
+            table.Columns.Add("名称");
+            table.Rows.Add("1", "平整场地");
+            var pdf = Path.Combine(dir, "table.pdf");
+            Assert.True(new ReportController().ConvertToPDF(pdf, table));
+            Assert.Contains("平整场地", PdfText.Read(pdf)[0]);
+            Assert.False(ConvertToPDF.IsFileInUse(Path.Combine(dir, "missing.pdf")));
+
+            var xml = WriteBill(Path.Combine(dir, "工程量清单.xml"), Bill(1), true);
+            var db = Path.ChangeExtension(xml, ".sqlite");
+            Assert.True(SQLiteHelper.ConverXml2DB(xml, db));
+            Assert.ThrowsAny<System.Exception>(() => SQLiteHelper.Update(db, "工程量清单/分部", "没有的列", "x", "ID", 1));
+            Assert.False(SQLiteHelper.DropDB(db, "没有的表"));
+            Assert.True(SQLiteHelper.DropDB(db, "工程量清单/分部"));
+        }
+
+        [Fact]
         public void A_bill_that_fails_the_schema_is_refused()
         {
             var dir = BillDir();

@@ -20,6 +20,7 @@ namespace DALMELIO.Tests
             TestPdf.Write(Path.Combine(src, "招标文件.pdf"), "招标文件");
             TestPdf.Write(Path.Combine(src, "格式", "资格证明.pdf"), "资格证明格式");
             TestPdf.Write(Path.Combine(src, "清单", "招标清单.pdf"), "招标清单");
+            TestPdf.Write(Path.Combine(src, "清单", "控制价清单.pdf"), "控制价清单");
             var gv = version.StartsWith("gv");
             var project = new XElement("项目信息",
                 new XAttribute("接口版本", version), new XAttribute("项目所属区域", "350000"), new XAttribute("行业类型", "02"),
@@ -30,7 +31,8 @@ namespace DALMELIO.Tests
                     new XAttribute("标段统一交易标识码", "L-" + i), new XAttribute("标段编号", "ZC-2026-001-" + i), new XAttribute("标段名称", "第" + i + "包"),
                     new XAttribute("是否接受联合体", "true"), new XAttribute("清单类型", i == 1 && bills ? "2" : "1"), new XAttribute("评标办法模板名称", "综合评分法"),
                     gv ? new XAttribute("采购类型", "C01") : null,
-                    new XElement("招标清单文件", new XElement("清单文件信息列表", new XAttribute("文件类型", "1"), new XAttribute("文件名称", "招标清单.pdf"), new XAttribute("文件路径", "/清单/招标清单.pdf"))),
+                    new XElement("招标清单文件", new XElement("清单文件信息列表", new XAttribute("文件类型", "1"), new XAttribute("文件名称", "招标清单.pdf"), new XAttribute("文件路径", "/清单/招标清单.pdf")),
+                        new XElement("清单文件信息列表", new XAttribute("文件类型", "3"), new XAttribute("文件名称", "控制价清单.pdf"), new XAttribute("文件路径", "/清单/控制价清单.pdf"))),
                     new XElement("报价明细",
                         new XElement("报价明细列表", breakXsd ? null : new XAttribute("报价序号", "2"), new XAttribute("报价名称", "优惠率"), new XAttribute("报价方式", "2"), new XAttribute("报价单位", "3")),
                         new XElement("报价明细列表", new XAttribute("报价序号", "1"), new XAttribute("报价名称", "投标总价"), new XAttribute("报价方式", "1"), new XAttribute("报价单位", "1"), new XAttribute("最高投标限价", "1000000"))),

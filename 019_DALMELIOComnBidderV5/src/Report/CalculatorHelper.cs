@@ -14,12 +14,22 @@ namespace DALMELIO.ComnBidderV5.Report
 
         public static bool TryEvaluate(string expression, out string result)
         {
-            return TryEvaluate(expression, out result);
+            try
+            {
+                result = System.Convert.ToString(new System.Data.DataTable().Compute(expression, null), System.Globalization.CultureInfo.InvariantCulture);
+                return true;
+            }
+            catch (System.Exception)
+            {
+                result = expression;
+                return false;
+            }
         }
 
         public static bool TryEvaluate(string expression, out double result)
         {
-            return TryEvaluate(expression, out result);
+            result = 0;
+            return TryEvaluate(expression, out string text) && double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
         }
 
 

@@ -38,13 +38,17 @@ namespace DALMELIO.ComnBidderV5.Report
                 //检测是不是占用，避免弹出窗口提示
                 DocumentHelper.ClosePDF(destFile);
                 bool Block=true;
+                int tries = 0;
                 // Repeats until the exclusive open succeeds, closing the viewer each time, so the
-                // old copy is deleted before CreatePDF writes.
+                // old copy is deleted before CreatePDF writes. A file still held after 50 tries
+                // fails the run.
                 while(Block)
                 {
                     if (ConvertToPDF.IsFileInUse(destFile))
                     {
+                    if (++tries > 50) throw new IOException(string.Format("文件[{0}]被占用", Path.GetFileName(destFile)));
                     DocumentHelper.ClosePDF(destFile);
+                    System.Threading.Thread.Sleep(100);
                     }
                     else
                     {
@@ -66,13 +70,18 @@ namespace DALMELIO.ComnBidderV5.Report
             try
             {
 
-                // The exclusive open succeeds only when no other process holds the file; any
-                // exception, including a missing file, leaves inUse true.
+                // The exclusive open succeeds only when no other process holds the file. Only a
+                // file that is there and cannot be opened is in use.
                 fs = new FileStream(System.IO.Path.GetFullPath(fileName), FileMode.Open, FileAccess.Read, FileShare.None);
                 inUse = false;
             }
+            catch (IOException)
+            {
+                inUse = File.Exists(fileName);
+            }
             catch
             {
+                inUse = false;
             }
             finally
             {

@@ -71,7 +71,7 @@ namespace DALMELIO.ComnBidderV5.Report
                     if (ExistsSQLiteTable(_connection, tablename))
                     {
                         var dt = SQLiteHelper.ExecuteQuery(_connection, sql);
-                        return new SQLiteDataSource(_connection, dt.Rows[0], tablename, _parameters, parent);
+                        if (dt.Rows.Count > 0) return new SQLiteDataSource(_connection, dt.Rows[0], tablename, _parameters, parent);
                     }
                 }
                 return null;

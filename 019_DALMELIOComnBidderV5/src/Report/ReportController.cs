@@ -99,7 +99,7 @@ namespace DALMELIO.ComnBidderV5.Report
                 document.Open();
                 Font boldFont = PdfChnFont.GetChnFont();
                 PdfPTable pdfTable = new PdfPTable(datatable.Columns.Count);
-                float[] widths = new float[] { 1f, 2f, 2f, 2f, 2f };
+                float[] widths = Enumerable.Range(0, datatable.Columns.Count).Select(i => i == 0 ? 1f : 2f).ToArray();
                 pdfTable.SetWidths(widths);
                 PdfPCell pdfCell = new PdfPCell(new Phrase(datatable.TableName, PdfChnFont.GetChnFont(15f, Font.BOLD, BaseColor.Black)))
                 {

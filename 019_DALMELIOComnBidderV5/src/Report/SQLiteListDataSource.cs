@@ -56,6 +56,7 @@ namespace DALMELIO.ComnBidderV5.Report
             }
             set
             {
+                while (Items.Count <= index) Items.Add(this[Items.Count]);
                 Items[index] = value;
             }
         }

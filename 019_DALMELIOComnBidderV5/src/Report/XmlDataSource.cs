@@ -72,7 +72,7 @@ namespace DALMELIO.ComnBidderV5.Report
                 pro = pro.Replace("@PIndex", (PIndex + 1).ToSafeString(""));
             }
 
-            return value;
+            return pro;
         }
 
         public void SetValue(string item, string value)
@@ -180,6 +180,8 @@ namespace DALMELIO.ComnBidderV5.Report
             }
             set
             {
+                // Positions before index are stored as the wrappers the getter gives.
+                while (Items.Count <= index) Items.Add(this[Items.Count]);
                 Items[index] = value;
             }
         }
