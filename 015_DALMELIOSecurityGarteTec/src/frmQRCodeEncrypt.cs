@@ -81,6 +81,7 @@ namespace DALMELIO.Security.GarteTec
                                 DoInvoke(() =>
                                 {
                                     // 生成二维码图片;
+                                    pnl_QRCode1.BackgroundImage?.Dispose();
                                     pnl_QRCode1.BackgroundImage = QRHelper.MakeQRCode(qrModel.QrCode.QRCode);
                                 });
                             }
@@ -108,6 +109,7 @@ namespace DALMELIO.Security.GarteTec
 
                                     // The panel is cleared before the stamped bitmap is assigned
                                     // so the control repaints with the new image.
+                                    pnl_QRCode1.BackgroundImage?.Dispose();
                                     pnl_QRCode1.BackgroundImage = null;
                                     pnl_QRCode1.BackgroundImage = bitmap;
                                     this.Update();
@@ -160,6 +162,7 @@ namespace DALMELIO.Security.GarteTec
                                 //生成二维码图片
                                 DoInvoke(() =>
                                 {
+                                    pnl_QRCode2.BackgroundImage?.Dispose();
                                     pnl_QRCode2.BackgroundImage = QRHelper.MakeQRCode(qrModel.QrCode.QRCode);
                                 });
                             }
@@ -181,6 +184,7 @@ namespace DALMELIO.Security.GarteTec
                                         graphic.DrawImage(Properties.Resources.扫描成功, new Point(0, 0));
                                     }
 
+                                    pnl_QRCode2.BackgroundImage?.Dispose();
                                     pnl_QRCode2.BackgroundImage = null;
                                     pnl_QRCode2.BackgroundImage = bitmap;
                                     this.Update();
