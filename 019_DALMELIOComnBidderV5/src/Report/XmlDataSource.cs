@@ -55,8 +55,6 @@ namespace DALMELIO.ComnBidderV5.Report
 
         public string GetValue(string pro)
         {
-            var value = pro;
-
             if (string.IsNullOrEmpty(pro))
             {
                 return "";
