@@ -86,13 +86,11 @@ namespace ElveLor
         private void Init()
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP = null;
-            Guid riid = new Guid(new byte[] { 
-                62, 0xc3, 0xab, 0x39, 0xc9, 160, 90, 0x4d, 0x80, 0x54, 0x37, 0x12, 0x79, 0xca, 0x4c, 0xfe
-             });
-            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)this.m_ConnectionPointContainer).FindConnectionPoint(ref riid, out ppCP);
+            Guid riid = typeof(_DFJCA_FUN_GTEvents).GUID;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out ppCP);
             // Every sink is later advised on this one connection point. It stays non-null until
             // the last sink is removed.
-            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ppCP;
+            this.m_ConnectionPoint = ppCP;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -403,7 +401,7 @@ namespace ElveLor
     /// the dispatch ID on its attribute, and the events are exposed through the source interface
     /// named in ComSourceInterfaces.
     /// </summary>
-    [ComImport, ComSourceInterfaces(typeof(_DFJCA_FUN_GTEvents)), Guid("01419D2B-9ED5-4FB7-803F-27CC07F35384"), TypeLibType((short) 2), ClassInterface((short) 0)]
+    [ComImport, ComSourceInterfaces(typeof(_DFJCA_FUN_GTEvents)), Guid("01419D2B-9ED5-4FB7-803F-27CC07F35384"), TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None)]
     public class VALLEMEX_FUN_GTClass : _DFJCA_FUN_GT, VALLEMEX_FUN_GT, _DFJCA_FUN_GTEvents_Event
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(1)]

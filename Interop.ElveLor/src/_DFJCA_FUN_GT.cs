@@ -4,11 +4,11 @@ namespace ElveLor
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Dispatch-only COM interface (InterfaceType 2 is InterfaceIsIDispatch), so every call is
+    /// Dispatch-only COM interface (InterfaceIsIDispatch), so every call is
     /// late-bound by DispId, not by vtable slot. The Guid must match the component's registered
     /// type library or casting the COM object to this interface fails.
     /// </summary>
-    [ComImport, InterfaceType((short) 2), Guid("5A9A5BCD-480D-4493-89ED-AFB581A6D2F0"), TypeLibType((short) 0x1000)]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), Guid("5A9A5BCD-480D-4493-89ED-AFB581A6D2F0"), TypeLibType(TypeLibTypeFlags.FDispatchable)]
     public interface _DFJCA_FUN_GT
     {
         /// <summary>
@@ -136,7 +136,7 @@ namespace ElveLor
     /// Source (outgoing) event interface with its own Guid. The sink's DispIds 1 to 4 must match
     /// those the component raises, or handlers are never invoked.
     /// </summary>
-    [ComImport, InterfaceType((short) 2), TypeLibType((short) 0x1000), Guid("39ABC33E-A0C9-4D5A-8054-371279CA4CFE")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FDispatchable), Guid("39ABC33E-A0C9-4D5A-8054-371279CA4CFE")]
     public interface _DFJCA_FUN_GTEvents
     {
         /// <summary>
