@@ -62,9 +62,7 @@ namespace DALMELIO.Signature.MidaDor
 
         public int GetSealCount(string file)
         {
-            int i = 0;
-            i = frm.GetSealCount(file);
-            return i;
+            return frm.GetSealCount(file);
         }
 
 
