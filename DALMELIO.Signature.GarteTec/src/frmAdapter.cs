@@ -18,7 +18,7 @@ namespace DALMELIO.Signature.GarteTec
         /// rather than into the form; reading Handle creates the panel's window if it does not
         /// exist yet.
         /// </summary>
-        public nint SignHandle { get => this.pnl_Main.Handle; }
+        public IntPtr SignHandle { get => this.pnl_Main.Handle; }
         public Size SignSize { get => this.pnl_Main.Size; }
 
         public frmAdapter()
