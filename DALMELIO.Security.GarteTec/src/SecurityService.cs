@@ -89,7 +89,7 @@ namespace DALMELIO.Security.GarteTec
         /// <summary>
         /// 福建CA
         /// </summary>
-        private MidaDor.SecurityService CaService = new MidaDor.SecurityService();
+        private MidaDor.SecurityService 瑞术CA_Service = new MidaDor.SecurityService();
         /// <summary>
         /// 瑞术移动CA
         /// </summary>
@@ -202,7 +202,7 @@ namespace DALMELIO.Security.GarteTec
                 if (inited) InitCA(OpSort.封装);
                 if (CA类型 == CASort.瑞术CA)
                 {
-                    return CaService.GetCAName();
+                    return 瑞术CA_Service.GetCAName();
                 }
                 if (CA类型 == CASort.瑞术移动CA)
                 {
@@ -301,7 +301,7 @@ namespace DALMELIO.Security.GarteTec
             switch (CA类型)
             {
                 case CASort.瑞术CA:
-                    services = new[] { CaService };
+                    services = new[] { 瑞术CA_Service };
                     break;
                 case CASort.瑞术移动CA:
                     services = new[] { 瑞术移动CA_Service };
@@ -406,7 +406,7 @@ namespace DALMELIO.Security.GarteTec
             switch (signCa.签名证书厂家)
             {
                 case "瑞术CA":
-                    api = CaService;
+                    api = 瑞术CA_Service;
                     break;
                 case "瑞术移动CA":
                     api = 瑞术移动CA_Service;
@@ -463,19 +463,19 @@ namespace DALMELIO.Security.GarteTec
             string smd5 = SecurityHelper.MD5FileHash(source);
             if (CA类型 == CASort.瑞术CA)
             {
-                string signature = CaService.SignFile(source);
-                string key = CaService.GetPublicSignKey();
-                string issuer = CaService.GetIssuer();
-                string serial = CaService.GetSignCertSN();
+                string signature = 瑞术CA_Service.SignFile(source);
+                string key = 瑞术CA_Service.GetPublicSignKey();
+                string issuer = 瑞术CA_Service.GetIssuer();
+                string serial = 瑞术CA_Service.GetSignCertSN();
                 cainfo.数字签名.Add(new 扩展签名信息(signature, key, issuer, serial, 1));
 
                 List<扩展信封项> infos = new List<扩展信封项>();
-                string envelope = CaService.EncryptFile(source, dest);
-                string epub = CaService.GetPublicEncryptKey();
-                string eissuer = CaService.GetIssuer();
-                string eserial = CaService.GetEncryptCertSN();
+                string envelope = 瑞术CA_Service.EncryptFile(source, dest);
+                string epub = 瑞术CA_Service.GetPublicEncryptKey();
+                string eissuer = 瑞术CA_Service.GetIssuer();
+                string eserial = 瑞术CA_Service.GetEncryptCertSN();
                 infos.Add(new 扩展信封项(envelope, epub, eissuer, eserial, 1, 1));
-                cainfo.加密信封.Add(new 扩展信封信息(envelope, CaService.SymmetricKey, "", infos));
+                cainfo.加密信封.Add(new 扩展信封信息(envelope, 瑞术CA_Service.SymmetricKey, "", infos));
 
                 //内容保存到扩展xml
                 string caxml = Path.Combine(Path.GetDirectoryName(dest), string.Format("{0}CaInfo.xml", Path.GetFileNameWithoutExtension(dest)));
@@ -829,7 +829,7 @@ namespace DALMELIO.Security.GarteTec
             }
             if (vendor == "瑞术CA")
             {
-                CaService.DecryptFile(source, dest, cainfo.加密信封[0].数字信封);
+                瑞术CA_Service.DecryptFile(source, dest, cainfo.加密信封[0].数字信封);
             }
             else if (vendor == "瑞术移动CA")
             {
@@ -935,7 +935,7 @@ namespace DALMELIO.Security.GarteTec
             // Only valid while a session is open. With 广联达移动CA and no scanned service, the result
             // is an empty string.
             if (CASort.未初始化 == CA类型) throw new Exception("只能在生成过程中调用！");
-            if (CA类型 == CASort.瑞术CA) strRet = CaService.GetCASerial();
+            if (CA类型 == CASort.瑞术CA) strRet = 瑞术CA_Service.GetCASerial();
             if (CA类型 == CASort.瑞术移动CA) strRet = 瑞术移动CA_Service.GetCASerial();
             if (CA类型 == CASort.广联达移动CA && QRServices.Count > 0) strRet = QRServices[0].GetSignCertSN();
             if (CA类型 == CASort.E签宝CA) strRet = E签宝CA_Service.GetCASerial();
