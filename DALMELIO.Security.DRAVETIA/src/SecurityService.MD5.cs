@@ -28,8 +28,8 @@ namespace DALMELIO.Security.DRAVETIA
 		{
 			// The service takes the digest as Base64 of the raw bytes, not hex, so a 32-character
 			// hex MD5 becomes 16 bytes, which is 24 Base64 characters.
-			string text = Convert.ToBase64String(SecurityHelper.HexToBytes(md5));
-			dynamic obj = HtmlRequstHelper.HtmlRequestForSignOnlyDynamic(this.URL + "/app/v2/scan/getSignInfo", string.Concat(new string[]
+			string fileDigest = Convert.ToBase64String(SecurityHelper.HexToBytes(md5));
+			dynamic response = HtmlRequstHelper.HtmlRequestForSignOnlyDynamic(this.URL + "/app/v2/scan/getSignInfo", string.Concat(new string[]
 			{
 				"{\"appId\":\"",
 				this.appId,
@@ -38,20 +38,19 @@ namespace DALMELIO.Security.DRAVETIA
 				"\",\"channelId\":\"",
 				this._ChannelId,
 				"\",\"fileDigest\":\"",
-				text,
+				fileDigest,
 				"\",\"pollStatus\":\"0\"}"
-			}), text);
+			}), fileDigest);
 			// Both code 0 and success true are needed before data is read. Any other response
 			// falls through to the log and throw below.
-			if (Convert.ToInt32(obj["code"]) == 0 && Convert.ToBoolean(obj["success"]))
+			if (Convert.ToInt32(response["code"]) == 0 && Convert.ToBoolean(response["success"]))
 			{
 				// The data field is itself a JSON string and is parsed a second time.
-				obj = JsonConvert.DeserializeObject<JObject>(Convert.ToString(obj["data"]));
-				this._SignPubKey = Convert.ToString(obj["signPubKey"]);
-				string result = Convert.ToString(obj["signFileDigest"]);
-				return result;
+				response = JsonConvert.DeserializeObject<JObject>(Convert.ToString(response["data"]));
+				this._SignPubKey = Convert.ToString(response["signPubKey"]);
+				return Convert.ToString(response["signFileDigest"]);
 			}
-			ServiceManager.LogDebug(string.Format("获取签名信息getSignInfo：{0}", Convert.ToString(obj["message"])));
+			ServiceManager.LogDebug(string.Format("获取签名信息getSignInfo：{0}", Convert.ToString(response["message"])));
 			throw new Exception("获取签名信息失败");
 		}
 
