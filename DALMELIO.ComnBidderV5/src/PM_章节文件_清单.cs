@@ -259,8 +259,8 @@ namespace DALMELIO.ComnBidderV5
 
                                 var newDBFile = Path.ChangeExtension(dest, ".sqlite");
                                 //清单检测
-                                var r1 = SQLiteHelper.ConverXml2DB(newFilterFileName, newDBFile);
-                                if (!r1)
+                                var converted = SQLiteHelper.ConverXml2DB(newFilterFileName, newDBFile);
+                                if (!converted)
                                 {
                                     throw new Exception("转换为SQLite数据失败，请检查清单后重新导入！");
                                 }

@@ -21,10 +21,10 @@ namespace DALMELIO.ComnBidderV5
         {
             G7EnumDic.InitEnums();
             var node = ZTXml.SelectSingleNode("项目信息");
-            var r1 = G7EnumDic.数据字典.地区[node.ReadNodeAttribute("项目所属区域")];
-            var r2 = node.ReadNodeAttribute("范本模板编号");
-            var r3 = node.ReadNodeAttribute("业务版本");
-            return string.Format("{0}.{1}.{2}", r1, G7EnumDic.数据字典.模板标识[r2], r3);
+            var region = G7EnumDic.数据字典.地区[node.ReadNodeAttribute("项目所属区域")];
+            var pzh = node.ReadNodeAttribute("范本模板编号");
+            var ver = node.ReadNodeAttribute("业务版本");
+            return string.Format("{0}.{1}.{2}", region, G7EnumDic.数据字典.模板标识[pzh], ver);
         }
 
         public void ImportToDB(string zbfile)

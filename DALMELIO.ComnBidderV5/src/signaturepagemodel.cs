@@ -106,11 +106,11 @@ namespace DALMELIO.ComnBidderV5
 							{
 								// The file is matched against 签章文件 by output path; a file with no
 								// match has no mark to keep.
-								var foo = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
+								var sealFile = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
 								// When sealing is required and the file has no seal, the sealed
 								// mark is cleared. In every other case it is copied from the sign
 								// mark.
-								if (foo != null) foo.SignedMark = (GSignature.GetSealCount(File) <= 0 && Sign) ? "" : foo.SignMark;
+								if (sealFile != null) sealFile.SignedMark = (GSignature.GetSealCount(File) <= 0 && Sign) ? "" : sealFile.SignMark;
 								ServiceManager.UpdateWorkBench();
 							}
 						}
@@ -144,8 +144,8 @@ namespace DALMELIO.ComnBidderV5
 			// the last ErrorCount is returned unchanged.
 			if (AutoEnabled && Sign)
 			{
-				var foo = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
-				if (foo != null) ErrorCount = (foo.SignedMark == foo.SignMark) ? 0 : 1;
+				var sealFile = DataModel<DModel>.Current.签章文件.FirstOrDefault(p => p.OutputFilePath() == File);
+				if (sealFile != null) ErrorCount = (sealFile.SignedMark == sealFile.SignMark) ? 0 : 1;
 			}
 
 			return ErrorCount;
