@@ -817,7 +817,7 @@ namespace DALMELIO.Signature.MobileESign
         /// <summary>
         /// 文件请求信息
         /// </summary>
-        public class File
+        public class TaskFile
         {
             /// <summary>
             /// 文件名称
@@ -927,7 +927,7 @@ namespace DALMELIO.Signature.MobileESign
             /// checkSubject is sent as a JSON boolean with the encryption task.
             /// </summary>
             public bool checkSubject { get; set; }
-            public List<File> files { get; set; }
+            public List<TaskFile> files { get; set; }
 
 
         }

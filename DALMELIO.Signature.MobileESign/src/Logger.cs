@@ -31,7 +31,7 @@ namespace DALMELIO.Signature.MobileESign
                     }
 
                     FileStream fs;
-                    if (System.IO.File.Exists(full))
+                    if (File.Exists(full))
                     {
                         fs = new FileStream(full, FileMode.Append, FileAccess.Write);
                     }
