@@ -79,14 +79,11 @@ namespace DALMELIO.Security.ZenvaRo
         */
         public static string GetMd5(string text)
         {
-            StringBuilder sb = new StringBuilder();
-
             using (MD5CryptoServiceProvider md5Hash = new MD5CryptoServiceProvider())
             {
                 byte[] data = md5Hash.ComputeHash(Encoding.UTF8.GetBytes(text));
 
                 //MD5 Base64
-                int nlen = data.Length;
                 string strMd5Base64 = Convert.ToBase64String(data);
                 return strMd5Base64;
             }
@@ -183,8 +180,6 @@ namespace DALMELIO.Security.ZenvaRo
             GetSignatureHead(ref httpRequest, sHttpType, sPath, m_appId, m_appSecret, sAccept, sContentType, sContentMD5Base64);
 
 
-            string s1 = httpRequest.Headers.ToString();//测试用
-
             //interrupt wait
             HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
             StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream(), Encoding.UTF8);
@@ -222,7 +217,6 @@ namespace DALMELIO.Security.ZenvaRo
             httpRequest.Timeout = 20000;
 
             GetSignatureHead(ref httpRequest, sHttpType, urlPath, m_appId, m_appSecret, sAccept, sContentType, sContentMd5);
-            string s1 = httpRequest.Headers.ToString();
             Stream requestStream = httpRequest.GetRequestStream();
             requestStream.Write(jsonByte, 0, jsonByte.Length);
             HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
