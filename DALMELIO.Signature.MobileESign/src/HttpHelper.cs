@@ -67,11 +67,9 @@ namespace DALMELIO.Signature.MobileESign
             /// </summary>
             public static string GetMd5(string text)
             {
-                System.Text.StringBuilder resultMd5String = new System.Text.StringBuilder();
                 using (MD5CryptoServiceProvider MD5 = new MD5CryptoServiceProvider())
                 {
                     byte[] result = MD5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text));
-                    var len = result.Length;
                     return Convert.ToBase64String(result);
                 }
             }
@@ -132,7 +130,6 @@ namespace DALMELIO.Signature.MobileESign
                 // Gateway reads time out after 20 seconds.
                 httpRequest.Timeout = 20000;
                 GetSignatureHead(ref httpRequest, sMethod, sPath, m_appId, m_appSecret, sAccept, sContentType, sContentMD5Base64);
-                string s1 = httpRequest.Headers.ToString();
                 //获取返回值
                 HttpWebResponse response = (HttpWebResponse)httpRequest.GetResponse();
                 // Any non-success HTTP status throws from GetResponse before this point, so
@@ -170,7 +167,6 @@ namespace DALMELIO.Signature.MobileESign
                     // the local service.
                     httpRequest.Timeout = 300000;
                     GetSignatureHead(ref httpRequest, s_method, urlPath, m_appId, m_appSecret, s_accept, contentType, contentMD5);
-                    string s1 = httpRequest.Headers.ToString();
                     // Writing the body comes after GetSignatureHead because headers are fixed once
                     // the stream is opened.
                     httpRequest.GetRequestStream().Write(data, 0, data.Length);
