@@ -190,7 +190,6 @@ namespace DALMELIO.Security.DRAVETIA
         public static string HtmlRequestForDecodeDynamic(string url, string postData, List<String> encryptedSecrets)
         {
             dynamic item = null;
-            var code = string.Empty;
             var requestTime = DateTime.Now;
 
             while (true)
